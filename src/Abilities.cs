@@ -1,0 +1,9 @@
+/// <summary>
+/// Separate from AI_Behavior: same names hold different values here.
+/// </summary>
+public enum Abilities
+{
+	MULTIJUMP,
+	DASH,
+	DOWNWARDS
+}

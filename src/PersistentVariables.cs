@@ -1,0 +1,14 @@
+/// <summary>
+/// Numbered from 0 in order; add new entries only at the end.
+/// </summary>
+public enum PersistentVariables {
+  KRONOS_WELL_COUNT,
+  KRONOS_AVAILABLE_CUBES,
+  KRONOS_DROPCUBES_ACTIVE,
+  KRONOS_ACTIVATED_TRANSISTORS,
+  HARIANA_POINTS_GREEN,
+  HARIANA_POINTS_ORANGE,
+  MEMORY_PIECES_LEFT,
+  DATASWAMP_COUNT_KILLED,
+  DATASWAMP_TRANSISTORS
+}
