@@ -49,7 +49,7 @@ public class ActivationCondition {
 		foreach (Trigger_IncreaseTriggerValue modifier in conditionModifier) {
 			if(modifier.wasActivated){
 				if(modifier.type == ModifierType.SET){
-					if(modifier.value == ConditionValue.TRIGGER_INT){
+					if(modifier.value == ConditionValue.ACTIVATION_LEVEL){
 						currentActivationValue = modifier.valueAsInt;
 					}
 					if(modifier.value == ConditionValue.ACTIVATION_BOOL){
@@ -58,13 +58,13 @@ public class ActivationCondition {
 				}
 				
 				if(modifier.type == ModifierType.INCREASE){
-					if(modifier.value == ConditionValue.TRIGGER_INT){
+					if(modifier.value == ConditionValue.ACTIVATION_LEVEL){
 						currentActivationValue += modifier.valueAsInt;
 					}
 				}
 				
 				if(modifier.type == ModifierType.DECREASE){
-					if(modifier.value == ConditionValue.TRIGGER_INT){
+					if(modifier.value == ConditionValue.ACTIVATION_LEVEL){
 						currentActivationValue -= modifier.valueAsInt;
 					}
 				}
@@ -86,7 +86,7 @@ public class ActivationCondition {
 		
 		hasBeenChecked = true;
 		
-		if(condition == ActivationConditions.EQUALS_TO){
+		if(condition == ActivationConditions.EQUALS){
 			return currentActivationValue == activationLevel;
 		}
 		if(condition == ActivationConditions.BIGGER_THAN){

@@ -185,11 +185,11 @@ public class PointsMovementSettings {
 	public bool increasing = true;
 
 	/// <summary>
-	/// CONTINUOUS wraps from last to first. Otherwise it bounces, so with 3 points: 0,1,2,1,0,1.
+	/// CIRCULAR wraps from last to first. Otherwise it bounces, so with 3 points: 0,1,2,1,0,1.
 	/// </summary>
 	public void nextPoint() {
 
-		if (pointHandling == MovementPointsHandling.CONTINUOUS) {
+		if (pointHandling == MovementPointsHandling.CIRCULAR) {
 			currentPoint ++;
 
 			if(currentPoint >= points.Length) {

@@ -136,7 +136,7 @@ public class ControlledMovementController :  BaseMovementController{
 
         // Flattening happens after the directions are mixed, so a tilted forward vector loses
         // height instead of lifting the object.
-        if(controllerSettings.currentMovementMode == MovementMode.HORIZONTAL){
+        if(controllerSettings.currentMovementMode == MovementModes.WALKING){
             direction.y = 0;
         }
 

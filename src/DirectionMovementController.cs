@@ -31,7 +31,7 @@ public class DirectionMovementController : BaseMovementController {
         }
 
 
-        if(controllerSettings.currentMovementMode == MovementMode.HORIZONTAL){
+        if(controllerSettings.currentMovementMode == MovementModes.WALKING){
             direction.y = 0;
         }
 

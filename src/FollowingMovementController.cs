@@ -34,7 +34,7 @@ public class FollowingMovementController : BaseMovementController {
         directionNormalized = (Quaternion.AngleAxis(verticalAngle, Vector3.left)) * directionNormalized;
         directionNormalized = (Quaternion.AngleAxis(horizontalAngle, Vector3.up)) * directionNormalized;
 
-        if(controllerSettings.currentMovementMode == MovementMode.HORIZONTAL){
+        if(controllerSettings.currentMovementMode == MovementModes.WALKING){
             directionNormalized.y = 0;
         }
 

@@ -17,7 +17,7 @@ public class InvokesMovementScript : MonoBehaviour {
     {
         // The invoked flag makes both triggers fire once only, even if Update or trigger events
         // keep coming.
-        if(timePoint == ScriptInvokationTimePoint.ON_START && !this.invoked){
+        if(timePoint == ScriptInvokationTimePoint.ON_FIRST_UPDATE && !this.invoked){
             this.invoked = true;
             this.triggerScript();
         }

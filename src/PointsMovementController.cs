@@ -20,7 +20,7 @@ public class PointsMovementController : BaseMovementController {
         float toleranceDistance = controllerSettings.pointsSettings.toleranceDistance;
 
         // In horizontal mode height is ignored both in the arrival test and in the target.
-        if(controllerSettings.currentMovementMode == MovementMode.HORIZONTAL){
+        if(controllerSettings.currentMovementMode == MovementModes.WALKING){
             currentTargetPoint.y = currentPosition.y;
         }
 
@@ -36,7 +36,7 @@ public class PointsMovementController : BaseMovementController {
 
         Vector3 currentTargetPoint = controllerSettings.pointsSettings.getCurrentPoint();
 
-        if(controllerSettings.currentMovementMode == MovementMode.HORIZONTAL){
+        if(controllerSettings.currentMovementMode == MovementModes.WALKING){
             currentTargetPoint.y = controllerSettings.currentPosition.y; 
         }
 

@@ -33,7 +33,7 @@ public class ScriptedMovementController : BaseMovementController {
         Vector3 currentTargetPoint = actualStep.targetPosition.position;
         
         
-        if(controllerSettings.currentMovementMode == MovementMode.HORIZONTAL){
+        if(controllerSettings.currentMovementMode == MovementModes.WALKING){
             currentTargetPoint.y = currentPosition.y; 
         }
 
@@ -103,7 +103,7 @@ public class ScriptedMovementController : BaseMovementController {
 
 
 
-        if(controllerSettings.currentMovementMode == MovementMode.HORIZONTAL){
+        if(controllerSettings.currentMovementMode == MovementModes.WALKING){
             targetPosition.y = controllerSettings.currentPosition.y; 
         }
 

@@ -216,7 +216,7 @@ public class TextFileReader : MonoBehaviour {
                     SingletonObject<ManagesPlayer>.getInstance().hair.forceNoHair = true;
                     SingletonObject<ManagesGame>.getInstance().utilityFunctions.particleEmission(SingletonObject<ManagesPlayer>.getInstance().playerReadingParticleSystem, true);
                 }
-                if (scenes[currentScene].speaker != Speakers.EVERYONE)
+                if (scenes[currentScene].speaker != Speakers.NONE)
                 {
                     useSpeakerSettings(scenes[currentScene].speaker);
                 }
@@ -826,7 +826,7 @@ public class TextFileReader : MonoBehaviour {
     /// </summary>
     public void resetSceneTextStyle()
     {
-        if (scenes[currentScene].speaker != Speakers.EVERYONE)
+        if (scenes[currentScene].speaker != Speakers.NONE)
         {
             useSpeakerSettings(scenes[currentScene].speaker);
         }

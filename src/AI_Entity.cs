@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AI_Entity : MonoBehaviour {
+	public bool off;
+	public AI_Settings[] behaviors;
+}
