@@ -482,6 +482,7 @@ public class ManagesGame : SingletonObject<ManagesGame>
     protected override void OnUpdate()
     {
         base.OnUpdate();
+        scanFunctionKeys();
 
         if (resetFullScreenCounter > 0f) resetFullScreenCounter -= Time.deltaTime;
 

@@ -149,8 +149,19 @@ public class TextFileReader : MonoBehaviour {
     void UpdateStep() {
 
         calcBestFontSize();
-        // exitPromptPause is never counted down in the code shown, so the prompt can only be
-        // opened once.
+        // While the prompt shows, JUMP quits and EXIT or B_BUTTON closes it; exitPromptPause keeps
+        // the press that opened or closed it from acting again at once.
+        if (exitPromptPause > 0) {
+            exitPromptPause -= Time.deltaTime;
+            if (exitPromptPause < 0) exitPromptPause = 0;
+        } else if (exitPrompt) {
+            if (SingletonObject<ManagesInput>.getInstance().getInput(InputCases.JUMP) > 0) {
+                Application.Quit();
+            } else if (SingletonObject<ManagesInput>.getInstance().getInput(InputCases.EXIT) > 0 || SingletonObject<ManagesInput>.getInstance().getInput(InputCases.B_BUTTON) > 0) {
+                exitPrompt = false;
+                exitPromptPause = 0.5f;
+            }
+        }
         if (!exitPrompt && exitPromptPause == 0 && SingletonObject<ManagesInput>.getInstance().getInput(InputCases.EXIT) > 0) {
             exitPrompt = true;
             exitPromptPause = 0.5f;
