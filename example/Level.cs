@@ -109,7 +109,10 @@ public class Level {
 		ChangeHairColorAccordingPowerUp hairColor = player.AddComponent<ChangeHairColorAccordingPowerUp>();
 		hairColor.body = hair;
 		hairColor.defaultColor = Color.red;
-		hairColor.colorSettings = Array.ConvertAll(values<PowerUpTypes>(), v => new PowerUpToColor { type = v, color = Color.green });
+		hairColor.colorSettings = Array.ConvertAll(values<PowerUpTypes>(), v => new PowerUpToColor { type = v, color = Color.green,
+			particleEffects = new ParticleSystem[0], activateGameObjects = new GameObject[0], emitOnExit = new ParticleSystem[0] });
+		hairColor.originalMaterial = player.GetComponent<Renderer>().sharedMaterial;
+		player.GetComponent<CanDie>().respawnDelay = 1f;
 		CanMove mover = player.GetComponent<CanMove>();
 		mover.controllerSettings.currentController = MovementControllers.CONTROLLED;
 		mover.controllerSettings.currentMovementMode = MovementModes.WALKING;
@@ -210,7 +213,7 @@ public class Level {
 		Run(1);
 	}
 
-	/// <summary>Runs frames and delivers trigger contacts where the player's mover enters or leaves a trigger box.</summary>
+	/// <summary>Runs frames and delivers trigger contacts, to the trigger and to the player, where the player's mover enters, stays in or leaves a trigger box.</summary>
 	public void Run(int frames) {
 		for (int i = 0; i < frames; i++) {
 			StandIn.RunFrames(1);
@@ -223,8 +226,10 @@ public class Level {
 		foreach (Collider c in (Collider[])UnityEngine.Object.FindObjectsOfType(typeof(Collider))) {
 			if (!c.isTrigger || !c.enabled) continue;
 			bool inside = c.ClosestPointOnBounds(point) == point;
-			if (inside && touching.Add(c)) c.SendMessage("OnTriggerEnter", playerCollider);
-			else if (!inside && touching.Remove(c)) c.SendMessage("OnTriggerExit", playerCollider);
+			string message = inside ? (touching.Add(c) ? "OnTriggerEnter" : "OnTriggerStay") : touching.Remove(c) ? "OnTriggerExit" : null;
+			if (message == null) continue;
+			c.SendMessage(message, playerCollider);
+			player.SendMessage(message, c);
 		}
 	}
 

@@ -44,20 +44,7 @@ public class PlayerTests : IDisposable {
 		return mine;
 	}
 
-	// The example leaves the hair colour settings' lists and the original material unset, which no
-	// scene holds (the power-up's first hair update would throw): they are filled as the inspector would.
-	static Level Build(Action<Level> before = null) {
-		return Level.Build(l => {
-			before?.Invoke(l);
-			ChangeHairColorAccordingPowerUp hair = l.player.GetComponent<ChangeHairColorAccordingPowerUp>();
-			foreach (PowerUpToColor setting in hair.colorSettings) {
-				setting.particleEffects = setting.particleEffects ?? new ParticleSystem[0];
-				setting.activateGameObjects = setting.activateGameObjects ?? new GameObject[0];
-				setting.emitOnExit = setting.emitOnExit ?? new ParticleSystem[0];
-			}
-			hair.originalMaterial = hair.originalMaterial ?? l.player.GetComponent<Renderer>().sharedMaterial;
-		});
-	}
+	static Level Build(Action<Level> before = null) { return Level.Build(before); }
 
 	[Fact]
 	public void ABodyDiesHidesAndComesBackAtTheRespawnPoint() {
