@@ -409,7 +409,7 @@ public class IsTrigger : MonoBehaviour{
 			}
 		}
 		
-		if(settings.loadLevel != null){
+		if(settings.updateLevel != null){
 			foreach (Trigger_UpdateLevelProgress trigger in settings.updateLevel) {
 				trigger.run();
 			}

@@ -1895,7 +1895,7 @@ public class ManagesGame : SingletonObject<ManagesGame>
         {
             if (levelsFinished[x].level == level)
             {
-                levelsFinished[x].finished = true;
+                levelsFinished[x].finished = value;
             }
         }
     }

@@ -14,7 +14,7 @@ public class Trigger_ChangesPostProcessing : MonoBehaviour {
 		if(wasActivated)
 			return;
 		// The clone only gives the array the right length. Each entry is overwritten below with
-		// the state after setting.
+		// the state before setting.
 		original_values = (bool[]) values.Clone();
 		if(values.Length == processings.Length){
 		
@@ -31,10 +31,8 @@ public class Trigger_ChangesPostProcessing : MonoBehaviour {
 			}
 
 			for(int i = 0; i < processings.Length; i++){
-				SingletonObject<ManagesPostProcessing>.getInstance().setPostProcessing(processings[i], values[i]);
-				// This stores the value just set, not the prior state, so a non-default leave
-				// writes the same values again.
 				original_values[i] = SingletonObject<ManagesPostProcessing>.getInstance().IsProcessingActive(processings[i]);
+				SingletonObject<ManagesPostProcessing>.getInstance().setPostProcessing(processings[i], values[i]);
 			}
 		}
 		wasActivated = true;

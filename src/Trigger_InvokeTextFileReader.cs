@@ -25,7 +25,7 @@ public class Trigger_InvokeTextFileReader : MonoBehaviour {
 		for(int j = 0; j < duplicates.Length; j++){
 			TextScene[] test = duplicates[j].GetComponent<Trigger_InvokeTextFileReader>().scenes;
 			for(int k = 0; k < test.Length; k++){
-				if(readerTarget.scenes.IndexOf(test[j]) == -1){
+				if(readerTarget.scenes.IndexOf(test[k]) == -1){
 					counter++;
 				}
 			}

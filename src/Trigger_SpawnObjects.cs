@@ -139,8 +139,8 @@ public class Trigger_SpawnObjects : MonoBehaviour {
 		{
 			GameObject[] findObjects = GameObject.FindGameObjectsWithTag(this.tagSearch);
 			// Counts existing objects before spawning, so one batch can push the total past the
-			// maximum. For example, with a cap of 5 and 5 found, another batch still spawns.
-			if (findObjects.Length <= this.maximumTagCount)
+			// maximum. For example, with a cap of 5 and 4 found, a batch of three still spawns.
+			if (findObjects.Length < this.maximumTagCount)
 			{
 				this.spawn();
 			}
