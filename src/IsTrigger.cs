@@ -409,7 +409,7 @@ public class IsTrigger : MonoBehaviour{
 			}
 		}
 		
-		if(settings.loadLevel != null){
+		if(settings.updateLevel != null){
 			foreach (Trigger_UpdateLevelProgress trigger in settings.updateLevel) {
 				trigger.run();
 			}
@@ -662,6 +662,12 @@ public class IsTrigger : MonoBehaviour{
 						
 						if(settings.memoryPieceFound != null){
 							foreach (Trigger_MemoryPieceFound trigger in settings.memoryPieceFound) {
+								trigger.leave();
+							}
+						}
+						
+						if(settings.addListEntry != null){
+							foreach (Trigger_addListEntry trigger in settings.addListEntry) {
 								trigger.leave();
 							}
 						}

@@ -39,7 +39,12 @@ public class ManagesPostProcessing : SingletonObject<ManagesPostProcessing> {
 
 	PostProcessings defaultProcessings;
 
+	// What the player switched off is kept in the settings file.
 	protected override void OnStart() {
+		ManagesGame game = SingletonObject<ManagesGame>.getInstance();
+		ManagesGame.SavedSettings before = game.savedSettings;
+		game.readSettings();
+		if (game.savedSettings != before) notAllowedProcessings = game.savedSettings.gameSettings.notAllowedProcessings;
 		defaultProcessings = processings.copy();
 	}
 
