@@ -666,6 +666,12 @@ public class IsTrigger : MonoBehaviour{
 							}
 						}
 						
+						if(settings.addListEntry != null){
+							foreach (Trigger_addListEntry trigger in settings.addListEntry) {
+								trigger.leave();
+							}
+						}
+						
 						if(settings.removeKinematic != null){
 							foreach (Trigger_RemoveKinematic trigger in settings.removeKinematic) {
 								trigger.leave();
