@@ -159,7 +159,7 @@ public class Level {
 		reader.settings.camera = mainCamera;
 		reader.settings.normalTextSpeed = 70;
 
-		trigger = Make("TextTrigger", "Untagged", null, new Vector3(0, 0.5f, 1f));
+		trigger = Make("TextTrigger", "CameraIgnoreCollide", null, new Vector3(0, 0.5f, 1f));
 		Box(trigger, new Vector3(4, 2, 1.4f), true);
 		textTrigger = trigger.AddComponent<IsTrigger>();
 		Trigger_InvokeTextFileReader invoke = trigger.AddComponent<Trigger_InvokeTextFileReader>();

@@ -35,16 +35,14 @@ public class ManagesPostProcessing : SingletonObject<ManagesPostProcessing> {
 	}
 
 	public PostProcessings processings = new PostProcessings();
-	public PostProcessings notAllowedProcessings = new PostProcessings();
+	// What the player switched off in the menu lives in the game settings, so game.settings keeps it.
+	public PostProcessings notAllowedProcessings {
+		get { return SingletonObject<ManagesGame>.getInstance().gameSettings.notAllowedProcessings; }
+	}
 
 	PostProcessings defaultProcessings;
 
-	// What the player switched off is kept in the settings file.
 	protected override void OnStart() {
-		ManagesGame game = SingletonObject<ManagesGame>.getInstance();
-		ManagesGame.SavedSettings before = game.savedSettings;
-		game.readSettings();
-		if (game.savedSettings != before) notAllowedProcessings = game.savedSettings.gameSettings.notAllowedProcessings;
 		defaultProcessings = processings.copy();
 	}
 
