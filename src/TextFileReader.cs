@@ -107,6 +107,7 @@ public class TextFileReader : MonoBehaviour {
         // game-wide one.
         if(!forceBlackScreenValue)blackScreenValue = SingletonObject<ManagesGame>.getInstance().blackScreenValue;
         originalColor = settings.TextColor;
+        originalFont = settings.TextFont;
         currentScene = 0;
 
         settings.mySkin.textArea.normal.textColor = settings.TextColor;
@@ -233,14 +234,12 @@ public class TextFileReader : MonoBehaviour {
                 }
                 if (scenes[currentScene].TextFont != null)
                 {
-                    originalFont = settings.TextFont;
                     settings.TextFont = scenes[currentScene].TextFont;
                     settings.mySkin.font = settings.TextFont;
                 }
                 // A fully transparent black colour, (0,0,0,0), means no custom colour is set.
                 if (scenes[currentScene].TextColor != new Color(0, 0, 0, 0))
                 {
-                    originalColor = settings.TextColor;
                     settings.TextColor = scenes[currentScene].TextColor;
                     settings.mySkin.textArea.normal.textColor = settings.TextColor;
                 }
@@ -785,8 +784,8 @@ public class TextFileReader : MonoBehaviour {
     public bool forceBlackScreenValue;
 
     /// <summary>
-    /// Sets the first matching speaker's font and colour, saving the old ones as the values to
-    /// restore. A speaker with no entry leaves the style unchanged.
+    /// Sets the first matching speaker's font and colour; the scene's end restores the reader's
+    /// own. A speaker with no entry leaves the style unchanged.
     /// </summary>
     void useSpeakerSettings(Speakers speaker)
     {
@@ -795,10 +794,8 @@ public class TextFileReader : MonoBehaviour {
             if (settings.speakers[i].speaker == speaker)
             {
                 SpeakerSettings Speaker = settings.speakers[i];
-                originalFont = settings.TextFont;
                 settings.TextFont = Speaker.CustomFont;
                 settings.mySkin.font = settings.TextFont;
-                originalColor = settings.TextColor;
                 settings.TextColor = Speaker.CustomColor;
                 settings.mySkin.textArea.normal.textColor = settings.TextColor;
                 return;
@@ -832,11 +829,15 @@ public class TextFileReader : MonoBehaviour {
     }
     /// <summary>
     /// Runs every OnGUI call because system messages switch the skin to the SYSTEM speaker style.
-    /// This puts the scene's own style back. It does not update originalFont or originalColor,
-    /// except through useSpeakerSettings.
+    /// This puts the reader's own style back, then the scene's. originalFont and originalColor
+    /// are the reader's own, kept from Start.
     /// </summary>
     public void resetSceneTextStyle()
     {
+        settings.TextFont = originalFont;
+        settings.mySkin.font = settings.TextFont;
+        settings.TextColor = originalColor;
+        settings.mySkin.textArea.normal.textColor = settings.TextColor;
         if (scenes[currentScene].speaker != Speakers.NONE)
         {
             useSpeakerSettings(scenes[currentScene].speaker);
