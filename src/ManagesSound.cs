@@ -73,7 +73,7 @@ public class ManagesSound : SingletonObject<ManagesSound> {
 
 	void startMusic(Music music, float level) {
 		currentMusic = music;
-		play(musicSource, clip(musicFiles, (int)music), Mathf.Clamp(level, 0f, musicVolumeMax), !forceNoLoop && musicQueue.Count == 0);
+		play(musicSource, (music == Music.NONE) ? null : clip(musicFiles, (int)music), Mathf.Clamp(level, 0f, musicVolumeMax), !forceNoLoop && musicQueue.Count == 0);
 	}
 
 	// The current track stops looping so that the queue can follow it.
