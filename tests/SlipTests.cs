@@ -2,7 +2,10 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The mended first-commit slips (GAPS.md part D), each through the example level.
+// The mended first-commit slips (GAPS.md part D), each through the example level. The unmarked
+// level test also needs the updateLevel guard (D3); scanFunctionKeys each frame (D6) is what the
+// menu (ProgressTests) and first-person (MovementTests) job tests rest on; JUMP in the exit
+// prompt (D7) is in TextTests' J28 test.
 public class SlipTests {
 	static IsTrigger trigger(Level l) { return l.Make("Trigger").AddComponent<IsTrigger>(); }
 	static void enter(Level level, IsTrigger t) { level.Run(1); t.SendMessage("OnTriggerEnter", level.playerCollider); }
@@ -33,20 +36,6 @@ public class SlipTests {
 		});
 		enter(level, t);
 		Assert.False(level.game.getLevelStatus((Levels)0));
-	}
-
-	[Fact]
-	public void LevelProgressRunsOnATriggerThatLoadsNoLevel() {
-		IsTrigger t = null;
-		Level level = Level.Build(l => {
-			t = trigger(l);
-			Trigger_UpdateLevelProgress update = t.gameObject.AddComponent<Trigger_UpdateLevelProgress>();
-			update.level = (Levels)1;
-			update.value = true;
-			t.settings.updateLevel = new[] { update };
-		});
-		enter(level, t);
-		Assert.True(level.game.getLevelStatus((Levels)1));
 	}
 
 	[Fact]
@@ -92,26 +81,14 @@ public class SlipTests {
 	}
 
 	[Fact]
-	public void ShowControlsOpensTheMenu() {
-		Level level = Level.Build();
-		level.Run(2);
-		level.Press(InputCases.SHOW_CONTROLS);
-		Assert.True(level.game.menuIsOpen);
-	}
-
-	[Fact]
-	public void ExitPromptClosesOnExitAndQuitsOnJump() {
+	public void ExitPromptClosesOnBButton() {
 		Level level = Level.Build();
 		level.Run(2);
 		level.Press(InputCases.EXIT);
 		Assert.True(level.reader.exitPrompt);
 		level.Run(30);
-		level.Press(InputCases.EXIT);
+		level.Press(InputCases.B_BUTTON);
 		Assert.False(level.reader.exitPrompt);
-		level.Run(30);
-		level.Press(InputCases.EXIT);
-		level.Run(30);
-		level.Press(InputCases.JUMP);
-		Assert.True(Application.quitRequested);
+		Assert.False(Application.quitRequested);
 	}
 }
