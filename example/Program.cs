@@ -1,6 +1,7 @@
 // The program's start: builds the example level on the Unity stand-in, plays a few seconds of
-// scripted input and prints what a player would see. `dotnet run --project example [walkFrames]`
+// scripted input and prints what a player would see. `dotnet run --project example [walk]`
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,16 +9,16 @@ using UnityEngine.UI;
 
 public static class Program {
 	public static void Main(string[] args) {
-		int walkFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
+		float walk = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 1f;
 		Level level = Level.Build();
 		level.Run(5);
 		Console.WriteLine("Active scene: " + SceneManager.GetActiveScene().name);
 		Console.WriteLine("Autosave written: " + string.Join(", ", Array.ConvertAll(Directory.GetFiles(level.folder, "savegame-*"), Path.GetFileName)));
 
-		Input.SetAxis(InputCases.MOVE_UP_DOWN.ToString(), 1f);
-		for (int i = 0; i < walkFrames && !level.game.getSwitch((Switches)0); i++) level.Run(1);
+		Input.SetAxis(InputCases.MOVE_UP_DOWN.ToString(), walk);
+		for (int i = 0; i < 20 && !level.game.getSwitch((Switches)0); i++) level.Run(1);
 		Input.SetAxis(InputCases.MOVE_UP_DOWN.ToString(), 0f);
-		Console.WriteLine("Player's mover after walking: " + level.player.GetComponent<CanMove>().controllerSettings.mover.position);
+		Console.WriteLine("Player's mover after walking (MOVE_UP_DOWN " + walk + "): " + level.player.GetComponent<CanMove>().controllerSettings.mover.position);
 		Console.WriteLine("Switch " + (Switches)0 + ": " + level.game.getSwitch((Switches)0));
 
 		string shown = "";
@@ -25,7 +26,7 @@ public static class Program {
 			level.Run(1);
 			if (level.Screen() != shown && level.Screen() != "") Console.WriteLine("Screen: " + (shown = level.Screen()));
 		}
-		Console.WriteLine("Player can move while the text waits: " + SingletonObject<ManagesPlayer>.getInstance().playerValues.canMove);
+		Console.WriteLine("Player can move after the text is shown: " + SingletonObject<ManagesPlayer>.getInstance().playerValues.canMove);
 		level.Press(InputCases.JUMP);
 		level.Run(60);
 		Console.WriteLine("After JUMP the text scenes left: " + level.reader.scenes.Count + ", player can move: " + SingletonObject<ManagesPlayer>.getInstance().playerValues.canMove);
