@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -71,11 +72,11 @@ public class Level {
 
 		game = managers.AddComponent<ManagesGame>();
 		game.currentLevel = (Levels)0;
-		game.levelsFinished = Array.ConvertAll(values<Levels>(), v => new ManagesGame.LevelStatus(v));
-		game.switches = Array.ConvertAll(values<Switches>(), v => new ManagesGame.SwitchStatus(v));
-		game.persistentVariables = Array.ConvertAll(values<PersistentVariables>(), v => new ManagesGame.PersistentVarStore(v));
-		game.memoryPieces = Array.ConvertAll(values<Memories>(), v => new ManagesGame.MemoryStatus(v));
-		game.gameSettings.globalMemoryStatus = Array.ConvertAll(values<Memories>(), v => new ManagesGame.MemoryStatus(v));
+		game.levelsFinished = UtilityFunctions.getEnumCollection<Levels>().Select(v => new ManagesGame.LevelStatus(v)).ToArray();
+		game.switches = UtilityFunctions.getEnumCollection<Switches>().Select(v => new ManagesGame.SwitchStatus(v)).ToArray();
+		game.persistentVariables = UtilityFunctions.getEnumCollection<PersistentVariables>().Select(v => new ManagesGame.PersistentVarStore(v)).ToArray();
+		game.memoryPieces = UtilityFunctions.getEnumCollection<Memories>().Select(v => new ManagesGame.MemoryStatus(v)).ToArray();
+		game.gameSettings.globalMemoryStatus = UtilityFunctions.getEnumCollection<Memories>().Select(v => new ManagesGame.MemoryStatus(v)).ToArray();
 		game.menuSections = menu();
 
 		sound = managers.AddComponent<ManagesSound>();
@@ -83,9 +84,9 @@ public class Level {
 		sound.ambientSource = managers.AddComponent<AudioSource>();
 		sound.soundSources = new[] { managers.AddComponent<AudioSource>(), managers.AddComponent<AudioSource>() };
 		sound.mainMix = new AudioMixer("MyExposedParam", "MyExposedParam 1", "MyExposedParam 2", "MyExposedParam 3");
-		sound.musicFiles = Array.ConvertAll(values<Music>(), v => new AudioClip(v.ToString(), 30f));
-		sound.soundFiles = Array.ConvertAll(values<Sounds>(), v => new AudioClip(v.ToString(), 1f));
-		sound.ambientFiles = Array.ConvertAll(values<Ambient>(), v => new AudioClip(v.ToString(), 20f));
+		sound.musicFiles = UtilityFunctions.getEnumCollection<Music>().Select(v => new AudioClip(v.ToString(), 30f)).ToArray();
+		sound.soundFiles = UtilityFunctions.getEnumCollection<Sounds>().Select(v => new AudioClip(v.ToString(), 1f)).ToArray();
+		sound.ambientFiles = UtilityFunctions.getEnumCollection<Ambient>().Select(v => new AudioClip(v.ToString(), 20f)).ToArray();
 		managers.AddComponent<ManagesPostProcessing>();
 		managers.AddComponent<ManagesPowerUps>();
 		managers.AddComponent<ManagesAbilities>();
@@ -109,8 +110,8 @@ public class Level {
 		ChangeHairColorAccordingPowerUp hairColor = player.AddComponent<ChangeHairColorAccordingPowerUp>();
 		hairColor.body = hair;
 		hairColor.defaultColor = Color.red;
-		hairColor.colorSettings = Array.ConvertAll(values<PowerUpTypes>(), v => new PowerUpToColor { type = v, color = Color.green,
-			particleEffects = new ParticleSystem[0], activateGameObjects = new GameObject[0], emitOnExit = new ParticleSystem[0] });
+		hairColor.colorSettings = UtilityFunctions.getEnumCollection<PowerUpTypes>().Select(v => new PowerUpToColor { type = v, color = Color.green,
+			particleEffects = new ParticleSystem[0], activateGameObjects = new GameObject[0], emitOnExit = new ParticleSystem[0] }).ToArray();
 		hairColor.originalMaterial = player.GetComponent<Renderer>().sharedMaterial;
 		player.GetComponent<CanDie>().respawnDelay = 1f;
 		CanMove mover = player.GetComponent<CanMove>();
@@ -202,8 +203,6 @@ public class Level {
 			new ManagesGame.MenuSection { description = "Confirm", type = ManagesGame.MenuType.CONFIRM_SAVEGAME, parentMenu = ManagesGame.MenuType.SAVE_GAME, entries = new[] { confirm, back } },
 		};
 	}
-
-	static T[] values<T>() { return (T[])Enum.GetValues(typeof(T)); }
 
 	/// <summary>Holds an input axis (keys are axes here, as ManagesInput reads them) for some frames, then lets go.</summary>
 	public void Press(InputCases key, int frames = 3, float value = 1f) {
