@@ -44,13 +44,11 @@ public class PlayerTests : IDisposable {
 		return mine;
 	}
 
-	static Level Build(Action<Level> before = null) { return Level.Build(before); }
-
 	[Fact]
 	public void ABodyDiesHidesAndComesBackAtTheRespawnPoint() {
 		ExplodePlayer mine = null;
 		Renderer mesh = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			l.player.GetComponent<CanDie>().respawnDelay = 1f;
 			mesh = l.Make("Mesh", "Untagged", l.player.transform).AddComponent<Renderer>();
 			mine = Mine(l, m => { });
@@ -75,7 +73,7 @@ public class PlayerTests : IDisposable {
 	[Fact]
 	public void ExplodePlayerSparesByFlagOrPowerUpAndDestroysItselfUnderThePowerUpOrOnFail() {
 		ExplodePlayer ignoring = null, sparing = null, beaten = null, failing = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			ignoring = Mine(l, m => m.ignorePlayer = true);
 			sparing = Mine(l, m => { m.recognizePowerUp = true; m.powerUp = PowerUpTypes.SHIELD; });
 			beaten = Mine(l, m => { m.isDestroyedByPowerUp = true; m.powerUp = PowerUpTypes.SHIELD; m.destructionDelay = 0.5f; });
@@ -110,7 +108,7 @@ public class PlayerTests : IDisposable {
 	public void ExplodePlayerKillsAdditionalTagsAndExplodesOnANameOrTag() {
 		ExplodePlayer mine = null, rockMine = null;
 		CanDie enemy = null, boulder = null, rock = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			mine = Mine(l, m => { m.explodeAdditionalTags = new[] { "Enemy" }; m.explodeOnName = "Boulder"; });
 			rockMine = Mine(l, m => m.explodeOnName = "Rock");
 			enemy = Mortal<CanDie>(l, "Enemy1", "Enemy");
@@ -133,7 +131,7 @@ public class PlayerTests : IDisposable {
 	[Fact]
 	public void TheExplosionCubeWarnsUnderAntiExplosionAndExplodesWhenItEndsInside() {
 		IsExplosionCube cube = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			l.managers.GetComponent<ManagesPowerUps>().settings.duration = 0.5f;
 			cube = Mortal<IsExplosionCube>(l, "Cube");
 			cube.warningParticleSystem = cube.gameObject.AddComponent<ParticleSystem>();
@@ -163,7 +161,7 @@ public class PlayerTests : IDisposable {
 	public void CollisionKillerSparesUnderAntiExplosionAndACollectibleDiesOnceOnThePlayersTouch() {
 		ExplodePlayerOnCollision spikes = null;
 		IsCollectible coin = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			spikes = l.Make("Spikes").AddComponent<ExplodePlayerOnCollision>();
 			spikes.recognizePowerUp = true;
 			coin = Mortal<IsCollectible>(l, "Coin");
@@ -187,7 +185,7 @@ public class PlayerTests : IDisposable {
 	public void AGroundJumpThenOneAirJumpAtMultiJumpLevelOneAndNoSecond() {
 		dJumpCubeScript cube = null;
 		GameObject mesh = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			ManagesAbilities abilities = l.managers.GetComponent<ManagesAbilities>();
 			abilities.multiJumpSettings.learned = true;
 			abilities.multiJumpSettings.level = 1;
@@ -218,7 +216,7 @@ public class PlayerTests : IDisposable {
 	[Fact]
 	public void AirJumpsCountToTheLevelAndResetOnLandingAndOnTheAccelerationCube() {
 		IsAccelerationCube pad = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			l.player.AddComponent<Animator>();
 			ManagesAbilities abilities = l.managers.GetComponent<ManagesAbilities>();
 			abilities.multiJumpSettings.learned = true;
@@ -257,7 +255,7 @@ public class PlayerTests : IDisposable {
 
 	[Fact]
 	public void DashAndDownwardsActOnlyWhenLearnedAndNothingActsWhileBlockedOrDead() {
-		Level level = Build(l => l.player.GetComponent<IncreaseFallingSpeed>().enabled = false);
+		Level level = Level.Build(l => l.player.GetComponent<IncreaseFallingSpeed>().enabled = false);
 		Rigidbody body = Body(level);
 		level.Run(2);
 		level.Press(InputCases.DASH);
@@ -291,7 +289,7 @@ public class PlayerTests : IDisposable {
 
 	[Fact]
 	public void AbilityLevelsAreSetAddedAndKeptInRange() {
-		Level level = Build();
+		Level level = Level.Build();
 		level.Run(2);
 		ManagesAbilities.Ability dash = Skills.dashSettings;
 		Skills.changeAbilityLevel(Abilities.DASH, AbilityLevelType.SETLEVEL, 3);
@@ -310,7 +308,7 @@ public class PlayerTests : IDisposable {
 
 	[Fact]
 	public void ACollectedPowerUpIsActiveForItsTimeAndColoursTheHair() {
-		Level level = Build(l => l.managers.GetComponent<ManagesPowerUps>().settings.duration = 1f);
+		Level level = Level.Build(l => l.managers.GetComponent<ManagesPowerUps>().settings.duration = 1f);
 		ParticleSystem hair = level.player.GetComponent<HasParticleHair>().hair;
 		level.Run(5);
 		Collect(level, "SHIELD");
@@ -327,7 +325,7 @@ public class PlayerTests : IDisposable {
 
 	[Fact]
 	public void APowerUpRestartsWhenCollectedAgainEndsOnResetAndWaitsWhileTheMenuIsOpen() {
-		Level level = Build(l => l.managers.GetComponent<ManagesPowerUps>().settings.duration = 0.5f);
+		Level level = Level.Build(l => l.managers.GetComponent<ManagesPowerUps>().settings.duration = 0.5f);
 		level.Run(2);
 		Collect(level, "Untagged");
 		Collect(level, "EVASION");
@@ -357,7 +355,7 @@ public class PlayerTests : IDisposable {
 		ParticleSystem effect = null, burst = null;
 		GameObject shown = null;
 		Material shieldLook = new Material();
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			l.managers.GetComponent<ManagesPowerUps>().settings.duration = 1f;
 			l.player.GetComponent<CanDie>().respawnDelay = 0.2f;
 			effect = l.Make("Effect").AddComponent<ParticleSystem>();
@@ -400,7 +398,7 @@ public class PlayerTests : IDisposable {
 	public void TheDroppingCubeWaitsWhileAirborneOrUnderAntiDropThenDropsAndIsRestored() {
 		IsDroppingCube trap = null;
 		IsDroppingPlate plate = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			l.managers.GetComponent<ManagesPowerUps>().settings.duration = 0.5f;
 			GameObject go = l.Make("Trap", "Untagged", null, new Vector3(10, 0.5f, 0));
 			l.Box(go, Vector3.one, true);
@@ -445,7 +443,7 @@ public class PlayerTests : IDisposable {
 	[Fact]
 	public void TheEvasionCubeIsPushedAwayOnlyUnderEvasionAndStopsWhenThePlayerIsFar() {
 		IsEvasionCube cube = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			l.managers.GetComponent<ManagesPowerUps>().settings.duration = 1f;
 			GameObject go = l.Make("Evader", "Untagged", null, new Vector3(3, 0.5f, 0));
 			l.Box(go, Vector3.one);
@@ -469,7 +467,7 @@ public class PlayerTests : IDisposable {
 	public void TheFirewallPushesAlongTheTaggedColliderNormalUnlessItsPowerUpSaysNo() {
 		IsFirewallCube wall = null;
 		ParticleSystem sparks = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			GameObject go = l.Make("Firewall", "Untagged", null, new Vector3(0, 0.5f, -3));
 			l.Box(go, Vector3.one, true);
 			l.Box(l.Make("Face", "firewallCollider", go.transform, new Vector3(0, 0.5f, -2)), new Vector3(4, 4, 0.5f));
@@ -508,7 +506,7 @@ public class PlayerTests : IDisposable {
 		Rigidbody ball = null;
 		Animator animator = null;
 		PhysicMaterial grip = new PhysicMaterial(), slide = new PhysicMaterial();
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			GameObject go = l.Make("Ball", "Untagged", null, new Vector3(10, 3, 0));
 			ball = go.AddComponent<Rigidbody>();
 			animator = go.AddComponent<Animator>();
@@ -551,7 +549,7 @@ public class PlayerTests : IDisposable {
 
 	[Fact]
 	public void TheFallPushGrowsOnlyWhileFallingUpToItsMaximumAndAJumpResetsIt() {
-		Level level = Build();
+		Level level = Level.Build();
 		IncreaseFallingSpeed fall = level.player.GetComponent<IncreaseFallingSpeed>();
 		Rigidbody body = Body(level);
 		level.Run(2);
@@ -573,7 +571,7 @@ public class PlayerTests : IDisposable {
 	public void TheGravityZoneLiftsUntilThePlayerStaysPastTheDelayThenPullsDownWithinItsClamp() {
 		ChangeGravityOnTriggerEnter zone = null;
 		Rigidbody lifted = null;
-		Level level = Build(l => {
+		Level level = Level.Build(l => {
 			GameObject go = l.Make("Zone", "Untagged", null, new Vector3(10, 0.5f, 0));
 			l.Box(go, new Vector3(2, 2, 2), true);
 			zone = go.AddComponent<ChangeGravityOnTriggerEnter>();
@@ -603,7 +601,7 @@ public class PlayerTests : IDisposable {
 
 	[Fact]
 	public void CanMoveFalseHoldsThePlayersMoverAndTrueLetsItGoAgain() {
-		Level level = Build();
+		Level level = Level.Build();
 		level.Run(2);
 		Rigidbody mover = level.player.GetComponent<CanMove>().controllerSettings.mover;
 		Player.canMove(false);
