@@ -34,6 +34,7 @@ public class Trigger_ChangeCameraDamp : MonoBehaviour {
 			if(changesSpring){
 				cameraMoveScript.initialSpring = newCameraSpring;
 			}
+			updateJoint();
 			if(resetTime > 0){
 				StartCoroutine(reset());
 			}
@@ -50,6 +51,7 @@ public class Trigger_ChangeCameraDamp : MonoBehaviour {
 				}
 				cameraMoveScript.initialDamper = originalDamp;
 				cameraMoveScript.initialSpring = originalSpring;
+				updateJoint();
 			}
 			wasActivated = false;
 		}
@@ -62,5 +64,16 @@ public class Trigger_ChangeCameraDamp : MonoBehaviour {
 		}
 		cameraMoveScript.initialDamper = originalDamp;
 		cameraMoveScript.initialSpring = originalSpring;
+		updateJoint();
+	}
+
+	/// <summary>
+	/// The mover's joint took the initial values when CanMove created it, so the live joint gets
+	/// them too.
+	/// </summary>
+	void updateJoint(){
+		SpringJoint joint = cameraMoveScript.controllerSettings.mover.GetComponent<SpringJoint>();
+		joint.damper = cameraMoveScript.initialDamper;
+		joint.spring = cameraMoveScript.initialSpring;
 	}
 }

@@ -12,15 +12,16 @@ public class Trigger_FogDensity : MonoBehaviour {
 	bool wasActivated;
 
 	/// <summary>
-	/// The density is captured once at start, so leave always restores the scene's initial density,
-	/// not the value before this run.
+	/// The density (in linear mode the end distance) is captured once at start, so leave always
+	/// restores the scene's initial value, not the value before this run.
 	/// </summary>
 	void Start () {
-		originalFogDensity = RenderSettings.fogDensity;
+		originalFogDensity = isLinearFog ? RenderSettings.fogEndDistance : RenderSettings.fogDensity;
 	}
 	
 	public void run(){
 		if(!wasActivated){
+			StopCoroutine("adjustFogDensity");
 			StartCoroutine("adjustFogDensity", newDensity);
 			wasActivated = true;
 		}
@@ -32,6 +33,7 @@ public class Trigger_FogDensity : MonoBehaviour {
 	public void leave(){
 		if(wasActivated){
 			if(restore){
+				StopCoroutine("adjustFogDensity");
 				StartCoroutine("adjustFogDensity", originalFogDensity);
 				wasActivated = false;
 			}
@@ -41,12 +43,11 @@ public class Trigger_FogDensity : MonoBehaviour {
 	/// <summary>
 	/// Moves fog one step of densityChangeSpeed * deltaTime toward the target every
 	/// densityChangeStepLength seconds, then restarts itself. Example: speed 0.1 with a 0.02 s
-	/// frame gives steps of 0.002. In linear mode the step is applied to fogEndDistance, while the
-	/// stop test still compares fogDensity.
+	/// frame gives steps of 0.002. In linear mode the step is applied to fogEndDistance.
 	/// </summary>
 	IEnumerator adjustFogDensity(float density) {
 		yield return new WaitForSeconds(densityChangeStepLength);
-		if(Mathf.Abs(RenderSettings.fogDensity-density) > densityChangeSpeed * Time.deltaTime){
+		if(Mathf.Abs((isLinearFog ? RenderSettings.fogEndDistance : RenderSettings.fogDensity)-density) > densityChangeSpeed * Time.deltaTime){
 			float temp = 0;
 			if(isLinearFog){
 				temp = RenderSettings.fogEndDistance;

@@ -521,7 +521,8 @@ public class TriggerTests {
 		Color background = camera.backgroundColor, fogColor = RenderSettings.fogColor;
 		Enter(t);
 		Assert.True(camera.backgroundColor == Color.red && camera.clearFlags == CameraClearFlags.SolidColor && RenderSettings.fogColor == Color.red);
-		Assert.True(carrier.initialDamper == 5 && carrier.initialSpring == 50 && level.reader.blackPixelColor == Color.red);
+		SpringJoint joint = carrier.controllerSettings.mover.GetComponent<SpringJoint>();
+		Assert.True(joint.damper == 5 && joint.spring == 50 && level.reader.blackPixelColor == Color.red);
 		Assert.True(carrier.controllerSettings.currentController == MovementControllers.POINTS && level.cameraRig.transform.position == point.position);
 		Assert.Same(subject, look.target);
 		Seconds(2.5f);
@@ -531,11 +532,39 @@ public class TriggerTests {
 		Exit(t);
 		Seconds(2);
 		Assert.True(camera.backgroundColor == background && camera.clearFlags == CameraClearFlags.Skybox && RenderSettings.fogColor == fogColor);
-		Assert.True(carrier.initialDamper == 500 && carrier.initialSpring == 1000);
+		Assert.True(joint.damper == 500 && joint.spring == 1000);
 		Assert.True(carrier.controllerSettings.currentController == MovementControllers.FOLLOWING && look.target == follow);
 		Assert.Equal(0.01f, RenderSettings.fogDensity, 3);
 		Assert.InRange(carrier.controllerSettings.followingSettings.followDistance, 7f, 8f);
 		Assert.Equal(0, game.cameraSettings.firstPersonLock);
+	}
+
+	// Linear fog steps the end distance to its target and stops there; leaving mid-change stops
+	// that change and steps back to the scene's start end distance.
+	[Fact]
+	public void LinearFogSettlesOnItsEndDistanceAndLeavingRestoresTheStartOne() {
+		IsTrigger t = null;
+		Build(l => {
+			t = Zone(l);
+			Trigger_FogDensity fog = Add<Trigger_FogDensity>(t);
+			fog.isLinearFog = true;
+			fog.newDensity = 205;
+			fog.densityChangeSpeed = 500;
+			t.settings.changeFogDensity = new[] { fog };
+		});
+		Enter(t);
+		Seconds(1);
+		Assert.Equal(205, RenderSettings.fogEndDistance);
+		Seconds(0.1f);
+		Assert.Equal(205, RenderSettings.fogEndDistance);
+		Exit(t);
+		Seconds(0.1f);
+		Enter(t);
+		Seconds(0.1f);
+		Exit(t);
+		Seconds(1);
+		Assert.Equal(300, RenderSettings.fogEndDistance);
+		Assert.Equal(0.01f, RenderSettings.fogDensity);
 	}
 
 	[Fact]
@@ -578,10 +607,11 @@ public class TriggerTests {
 		});
 		CanMove carrier = level.cameraRig.GetComponent<CanMove>();
 		Transform follow = SingletonObject<ManagesPlayer>.getInstance().cameraFollow.transform;
+		SpringJoint joint = carrier.controllerSettings.mover.GetComponent<SpringJoint>();
 		Enter(t);
-		Assert.Equal(5, carrier.initialDamper);
+		Assert.Equal(5, joint.damper);
 		Seconds(0.6f);
-		Assert.Equal(500, carrier.initialDamper);
+		Assert.Equal(500, joint.damper);
 		Exit(t);
 		Assert.True(level.cameraRig.transform.position == follow.position && level.mainCamera.GetComponent<LookAtTarget>().target == follow);
 		Assert.Equal(30, carrier.controllerSettings.followingSettings.followHorizontalAngle);
