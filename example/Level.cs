@@ -114,6 +114,13 @@ public class Level {
 			particleEffects = new ParticleSystem[0], activateGameObjects = new GameObject[0], emitOnExit = new ParticleSystem[0] }).ToArray();
 		hairColor.originalMaterial = player.GetComponent<Renderer>().sharedMaterial;
 		player.GetComponent<CanDie>().respawnDelay = 1f;
+		player.AddComponent<Animator>();
+		Make("Model", "mainCharacter", player.transform, new Vector3(0, 0.5f, 0)).AddComponent<Renderer>();
+		managers.GetComponent<ManagesPlayer>().playerReadingParticleSystem = Make("ReadingParticles", "Untagged", player.transform).AddComponent<ParticleSystem>();
+		GameObject doubleJumpCube = Make("DoubleJumpCube");
+		doubleJumpCube.AddComponent<Renderer>().enabled = false;
+		doubleJumpCube.AddComponent<ParticleSystem>();
+		managers.GetComponent<ManagesAbilities>().doubleJumpCube = doubleJumpCube.AddComponent<dJumpCubeScript>();
 		CanMove mover = player.GetComponent<CanMove>();
 		mover.controllerSettings.currentController = MovementControllers.CONTROLLED;
 		mover.controllerSettings.currentMovementMode = MovementModes.WALKING;

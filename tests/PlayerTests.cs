@@ -47,13 +47,9 @@ public class PlayerTests : IDisposable {
 	[Fact]
 	public void ABodyDiesHidesAndComesBackAtTheRespawnPoint() {
 		ExplodePlayer mine = null;
-		Renderer mesh = null;
-		Level level = Level.Build(l => {
-			l.player.GetComponent<CanDie>().respawnDelay = 1f;
-			mesh = l.Make("Mesh", "Untagged", l.player.transform).AddComponent<Renderer>();
-			mine = Mine(l, m => { });
-		});
+		Level level = Level.Build(l => mine = Mine(l, m => { }));
 		level.Run(2);
+		Renderer mesh = GameObject.FindWithTag("mainCharacter").GetComponent<Renderer>();
 		GameObject.FindWithTag("RespawnPoint").transform.position = new Vector3(5, 0.5f, 0);
 		Lift(level);
 		Body(level).velocity = new Vector3(1, 2, 3);
@@ -183,18 +179,12 @@ public class PlayerTests : IDisposable {
 
 	[Fact]
 	public void AGroundJumpThenOneAirJumpAtMultiJumpLevelOneAndNoSecond() {
-		dJumpCubeScript cube = null;
-		GameObject mesh = null;
 		Level level = Level.Build(l => {
 			ManagesAbilities abilities = l.managers.GetComponent<ManagesAbilities>();
 			abilities.multiJumpSettings.learned = true;
 			abilities.multiJumpSettings.level = 1;
-			mesh = l.Make("Mesh", "mainCharacter", l.player.transform, new Vector3(0, 0.5f, 0));
-			GameObject go = l.Make("DoubleJumpCube");
-			go.AddComponent<Renderer>().enabled = false;
-			go.AddComponent<ParticleSystem>();
-			abilities.doubleJumpCube = cube = go.AddComponent<dJumpCubeScript>();
 		});
+		dJumpCubeScript cube = Skills.doubleJumpCube;
 		Rigidbody body = Body(level);
 		level.Run(2);
 		level.Press(InputCases.JUMP);
@@ -204,7 +194,7 @@ public class PlayerTests : IDisposable {
 		level.Press(InputCases.JUMP);
 		Assert.Equal(8f, body.velocity.y);
 		Assert.True(cube.GetComponent<Renderer>().enabled);
-		Near(mesh.transform.position - Vector3.up, cube.transform.position);
+		Near(GameObject.FindWithTag("mainCharacter").transform.position - Vector3.up, cube.transform.position);
 		body.velocity = new Vector3(0, -2, 0);
 		level.Press(InputCases.JUMP);
 		Assert.True(body.velocity.y < -2f);
@@ -217,11 +207,11 @@ public class PlayerTests : IDisposable {
 	public void AirJumpsCountToTheLevelAndResetOnLandingAndOnTheAccelerationCube() {
 		IsAccelerationCube pad = null;
 		Level level = Level.Build(l => {
-			l.player.AddComponent<Animator>();
 			ManagesAbilities abilities = l.managers.GetComponent<ManagesAbilities>();
 			abilities.multiJumpSettings.learned = true;
 			abilities.multiJumpSettings.level = 2;
-			pad = l.Make("Pad", "Untagged", null, new Vector3(10, 0.5f, 0)).AddComponent<IsAccelerationCube>();
+			pad = l.Make("Pad", "Untagged", null, new Vector3(0, 0.5f, -3)).AddComponent<IsAccelerationCube>();
+			l.Box(pad.gameObject, new Vector3(2, 8, 5), true);
 			pad.initialForce = 10;
 			pad.additionalForce = 1;
 			pad.totalNumberOfAccelerations = 3;
@@ -242,13 +232,16 @@ public class PlayerTests : IDisposable {
 		Player.playerAnimator.SetInteger("JumpType", 1);
 		Player.playerFallSpeedAccelerator.actualStrength = 5;
 		Body(level).velocity = Vector3.zero;
-		Touch(pad, level);
+		Input.SetAxis("MOVE_UP_DOWN", -1);
+		level.Run(2);
+		Input.SetAxis("MOVE_UP_DOWN", 0);
 		Assert.Equal(0f, Skills.multiJumpSettings.count);
 		Assert.Equal(0f, Player.playerFallSpeedAccelerator.actualStrength);
 		Assert.Equal(2, Player.playerAnimator.GetInteger("JumpType"));
-		Near(new Vector3(0, 10, 0), Body(level).velocity);
+		// Walking there took two frames of fall push (strength 5, then 5.2, times 0.02) before the launch of 10.
+		Near(new Vector3(0, 9.796f, 0), Body(level).velocity);
 		level.Run(12);
-		Near(new Vector3(0, 12, 0), Body(level).velocity);
+		Near(new Vector3(0, 11.796f, 0), Body(level).velocity);
 		level.Press(InputCases.JUMP);
 		Assert.Equal(1f, Skills.multiJumpSettings.count);
 	}

@@ -149,8 +149,7 @@ public class TextTests {
 	public void TheFinishActionsRunWhenTheSceneEndsAndTheLogKeepsItsLastCharacters() {
 		Level level = read();
 		level.reader.settings.maximumLogLength = 10;
-		ParticleSystem reading = level.player.AddComponent<ParticleSystem>();
-		player.playerReadingParticleSystem = reading;
+		ParticleSystem reading = player.playerReadingParticleSystem;
 		GameObject actions = new GameObject("Actions"), door = new GameObject("Door");
 		door.SetActive(false);
 		Trigger_ActivateGameObject open = actions.AddComponent<Trigger_ActivateGameObject>();

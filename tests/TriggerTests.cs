@@ -398,7 +398,6 @@ public class TriggerTests {
 	public void FreezeEverythingElseSparesThePlayerTheCameraAndTheMainCharacter() {
 		IsTrigger t = null;
 		GameObject thing = null;
-		Animator hero = null;
 		Build(l => {
 			t = Zone(l);
 			t.settings.freezeEverythingElse = Add<Trigger_freezeEverythingElse>(t);
@@ -407,8 +406,8 @@ public class TriggerTests {
 			thing.AddComponent<Animator>();
 			thing.AddComponent<ParticleSystem>();
 			thing.AddComponent<RotateAround>();
-			hero = l.Make("Hero", "mainCharacter").AddComponent<Animator>();
 		});
+		Animator hero = GameObject.FindWithTag("mainCharacter").AddComponent<Animator>();
 		Enter(t);
 		Assert.True(thing.GetComponent<Rigidbody>().isKinematic);
 		Assert.False(level.player.GetComponent<Rigidbody>().isKinematic || level.cameraRig.GetComponent<Rigidbody>().isKinematic);
