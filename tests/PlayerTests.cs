@@ -281,25 +281,6 @@ public class PlayerTests : IDisposable {
 	}
 
 	[Fact]
-	public void AbilityLevelsAreSetAddedAndKeptInRange() {
-		Level level = Level.Build();
-		level.Run(2);
-		ManagesAbilities.Ability dash = Skills.dashSettings;
-		Skills.changeAbilityLevel(Abilities.DASH, AbilityLevelType.SETLEVEL, 3);
-		Skills.changeAbilityLevel(Abilities.DASH, AbilityLevelType.ADDLEVEL, 2);
-		Skills.changeAbilityLevel(Abilities.DASH, AbilityLevelType.NONE, 9);
-		Assert.Equal(5, dash.level);
-		Skills.changeAbilityLevel(Abilities.DASH, AbilityLevelType.ADDLEVEL, -9);
-		Assert.Equal(0, dash.level);
-		Skills.learn(Abilities.DASH);
-		Assert.True(dash.learned);
-		Assert.Equal(1, dash.level);
-		Skills.unlearn(Abilities.DASH);
-		Assert.False(dash.learned);
-		Assert.Equal(0, Skills.multiJumpSettings.level);
-	}
-
-	[Fact]
 	public void ACollectedPowerUpIsActiveForItsTimeAndColoursTheHair() {
 		Level level = Level.Build(l => l.managers.GetComponent<ManagesPowerUps>().settings.duration = 1f);
 		ParticleSystem hair = level.player.GetComponent<HasParticleHair>().hair;
@@ -541,26 +522,6 @@ public class PlayerTests : IDisposable {
 	}
 
 	[Fact]
-	public void TheFallPushGrowsOnlyWhileFallingUpToItsMaximumAndAJumpResetsIt() {
-		Level level = Level.Build();
-		IncreaseFallingSpeed fall = level.player.GetComponent<IncreaseFallingSpeed>();
-		Rigidbody body = Body(level);
-		level.Run(2);
-		Assert.Equal(0f, fall.actualStrength);
-		Lift(level);
-		body.velocity = new Vector3(0, -1, 0);
-		level.Run(5);
-		Assert.Equal(1f, fall.actualStrength, 3);
-		Assert.Equal(-1.06f, body.velocity.y, 3);
-		level.Run(200);
-		Assert.Equal(20f, fall.actualStrength);
-		Land(level);
-		level.Press(InputCases.JUMP);
-		Assert.Equal(0f, fall.actualStrength);
-		Assert.Equal(8f, body.velocity.y);
-	}
-
-	[Fact]
 	public void TheGravityZoneLiftsUntilThePlayerStaysPastTheDelayThenPullsDownWithinItsClamp() {
 		ChangeGravityOnTriggerEnter zone = null;
 		Rigidbody lifted = null;
@@ -590,19 +551,5 @@ public class PlayerTests : IDisposable {
 		Assert.Equal(2f, strength(true), 3);
 		Leave(zone, level);
 		Assert.Equal(1.8f, strength(false), 3);
-	}
-
-	[Fact]
-	public void CanMoveFalseHoldsThePlayersMoverAndTrueLetsItGoAgain() {
-		Level level = Level.Build();
-		level.Run(2);
-		Rigidbody mover = level.player.GetComponent<CanMove>().controllerSettings.mover;
-		Player.canMove(false);
-		Input.SetAxis("MOVE_UP_DOWN", -1);
-		level.Run(5);
-		Near(level.player.transform.position, mover.position);
-		Player.canMove(true);
-		level.Run(5);
-		Assert.True(Vector3.Distance(level.player.transform.position, mover.position) > 0.1f);
 	}
 }

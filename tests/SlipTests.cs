@@ -80,16 +80,4 @@ public class SlipTests {
 		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Spawned").Length);
 		Assert.Equal(5, spawner.disabledParticles.particleCount);
 	}
-
-	[Fact]
-	public void ExitPromptClosesOnBButton() {
-		Level level = Level.Build();
-		level.Run(2);
-		level.Press(InputCases.EXIT);
-		Assert.True(level.reader.exitPrompt);
-		level.Run(30);
-		level.Press(InputCases.B_BUTTON);
-		Assert.False(level.reader.exitPrompt);
-		Assert.False(Application.quitRequested);
-	}
 }

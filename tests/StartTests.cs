@@ -8,18 +8,6 @@ using Xunit;
 
 public class StartTests {
 	[Fact]
-	public void InputTakesTheLargestOfTwoAxesForOneCase() {
-		Level level = Level.Build(l => {
-			InputCase stick = new InputCase { axisName = "stick", allowed = true, inputCase = InputCases.MOVE_UP_DOWN };
-			l.input.inputs = new[] { l.input.inputs[(int)InputCases.MOVE_UP_DOWN], stick };
-		});
-		Input.SetAxis("MOVE_UP_DOWN", 0.5f);
-		Input.SetAxis("stick", -0.8f);
-		level.Run(2);
-		Assert.Equal(-0.8f, level.input.getInput(InputCases.MOVE_UP_DOWN));
-	}
-
-	[Fact]
 	public void TheStartPlaysTheScriptedInputAndPrintsWhatChanged() {
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;

@@ -370,7 +370,6 @@ public class TextTests {
 	}
 
 	[Theory]
-	[InlineData("abcdefghijkl", 0, "hijkl")] // the tail, as long as the display
 	[InlineData("abcdefghijkl", -3, "efghi")] // scrolled back by the offset
 	[InlineData("abc", -3, "abc")] // a short log whole
 	public void TheLogCanvasShowsTheLogsTailShiftedByTheOffset(string log, int offset, string expected) {

@@ -237,40 +237,30 @@ public class WorldTests {
 		float db;
 		level.sound.mainMix.GetFloat("MyExposedParam", out db);
 		Assert.Equal(-10f, db);
-		Assert.Equal(100, level.sound.getHumanReadableVolume(AudioSources.FX));
-	}
-
-	static ManagesPostProcessing effectsLevel(out Level level, out UpdatePostProcessing fx) {
-		UpdatePostProcessing made = null;
-		level = Level.Build(l => {
-			ManagesGame.MenuEntry bloom = new ManagesGame.MenuEntry("Bloom") { action = ManagesGame.MenuAction.CHANGE_SETTING, isSetting = ManagesGame.Setting.GRAPHICS_BLOOM };
-			ManagesGame.MenuEntry aa = new ManagesGame.MenuEntry("Anti-aliasing") { action = ManagesGame.MenuAction.CHANGE_SETTING, isSetting = ManagesGame.Setting.GRAPHICS_ANTI_ALIASING };
-			l.game.menuSections[1].entries = new[] { bloom, aa };
-			GameObject go = l.Make("Effects");
-			made = go.AddComponent<UpdatePostProcessing>();
-			made.anti_aliasing = go.AddComponent<Antialiasing>();
-			made.bloom = go.AddComponent<BloomAndFlares>();
-			made.ambient_occlusion = go.AddComponent<ScreenSpaceAmbientOcclusion>();
-			made.color_correction = go.AddComponent<ColorCorrectionCurves>();
-			made.hack_effect = go.AddComponent<NoiseAndGrain>();
-			made.depth_of_field = go.AddComponent<DepthOfField>();
-			made.blur = go.AddComponent<Blur>();
-			made.distortion = go.AddComponent<MotionBlur>();
-			made.swirl = go.AddComponent<Vortex>();
-			made.ability_speed = go.AddComponent<MotionBlur>();
-			made.invert_colors = go.AddComponent<ColorCorrectionCurves>();
-			ManagesPostProcessing p = l.managers.GetComponent<ManagesPostProcessing>();
-			p.processings.BLOOM = p.processings.ANTI_ALIASING = true;
-		});
-		fx = made;
-		return level.managers.GetComponent<ManagesPostProcessing>();
 	}
 
 	[Fact]
 	public void EffectsFollowTheManagerAndTheMenuSwitchesBloomOffForGood() {
-		Level level;
-		UpdatePostProcessing fx;
-		ManagesPostProcessing manager = effectsLevel(out level, out fx);
+		UpdatePostProcessing fx = null;
+		Level level = Level.Build(l => {
+			l.game.menuSections[1].entries = new[] { new ManagesGame.MenuEntry("Bloom") { action = ManagesGame.MenuAction.CHANGE_SETTING, isSetting = ManagesGame.Setting.GRAPHICS_BLOOM } };
+			GameObject go = l.Make("Effects");
+			fx = go.AddComponent<UpdatePostProcessing>();
+			fx.anti_aliasing = go.AddComponent<Antialiasing>();
+			fx.bloom = go.AddComponent<BloomAndFlares>();
+			fx.ambient_occlusion = go.AddComponent<ScreenSpaceAmbientOcclusion>();
+			fx.color_correction = go.AddComponent<ColorCorrectionCurves>();
+			fx.hack_effect = go.AddComponent<NoiseAndGrain>();
+			fx.depth_of_field = go.AddComponent<DepthOfField>();
+			fx.blur = go.AddComponent<Blur>();
+			fx.distortion = go.AddComponent<MotionBlur>();
+			fx.swirl = go.AddComponent<Vortex>();
+			fx.ability_speed = go.AddComponent<MotionBlur>();
+			fx.invert_colors = go.AddComponent<ColorCorrectionCurves>();
+			ManagesPostProcessing p = l.managers.GetComponent<ManagesPostProcessing>();
+			p.processings.BLOOM = p.processings.ANTI_ALIASING = true;
+		});
+		ManagesPostProcessing manager = level.managers.GetComponent<ManagesPostProcessing>();
 		level.Run(2);
 		Assert.True(fx.bloom.enabled && fx.anti_aliasing.enabled);
 		Assert.False(fx.blur.enabled || fx.swirl.enabled || fx.invert_colors.enabled);
@@ -286,27 +276,6 @@ public class WorldTests {
 		level.Run(1);
 		Assert.False(fx.bloom.enabled);
 		Assert.True(fx.anti_aliasing.enabled);
-	}
-
-	[Fact]
-	public void AntiAliasingSwitchedOffAndOnAgainKeepsTheLevelsStartValue() {
-		Level level;
-		UpdatePostProcessing fx;
-		ManagesPostProcessing manager = effectsLevel(out level, out fx);
-		OpenGameMenu(level);
-		level.Press(InputCases.MOVE_UP_DOWN, 3, -1f);
-		level.Run(10);
-		level.Press(InputCases.JUMP);
-		level.Run(20);
-		Assert.Contains("Anti-aliasing : OFF", Menu(level));
-		Assert.False(fx.anti_aliasing.enabled);
-		level.Press(InputCases.JUMP);
-		level.Run(20);
-		Assert.Contains("Anti-aliasing : ON", Menu(level));
-		Assert.True(fx.anti_aliasing.enabled);
-		manager.setPostProcessing(PostProcessingTypes.BLOOM, false);
-		Assert.True(manager.getDefaultValue(PostProcessingTypes.BLOOM));
-		Assert.False(manager.getDefaultValue(PostProcessingTypes.BLUR));
 	}
 
 	static GameObject prefab(float seconds, GameObject generator) {

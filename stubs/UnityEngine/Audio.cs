@@ -29,16 +29,12 @@ namespace UnityEngine {
 		}
 		// Play after Pause resumes where it was paused; otherwise it starts from the beginning.
 		public void Play() {
-			if (paused) { UnPause(); return; }
+			if (paused) { paused = false; playing = true; start = Time.time - pausedAt; return; }
 			playing = true; start = Time.time;
 		}
 		public void Pause() {
 			if (!isPlaying) return;
 			pausedAt = time; paused = true; playing = false;
-		}
-		public void UnPause() {
-			if (!paused) return;
-			paused = false; playing = true; start = Time.time - pausedAt;
 		}
 		public void Stop() { playing = paused = false; }
 	}

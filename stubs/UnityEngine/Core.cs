@@ -41,10 +41,6 @@ namespace UnityEngine {
 			return original is GameObject ? copy : (Object)copy.GetComponent(original.GetType());
 		}
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-			return (T)Instantiate((Object)original, position, rotation);
-		}
-
 		/// <summary>All live objects of the type on active GameObjects, as an array of that type.</summary>
 		public static Object[] FindObjectsOfType(Type type) {
 			List<Object> found = new List<Object>();
@@ -77,7 +73,7 @@ namespace UnityEngine {
 		}
 
 		public bool activeSelf { get { return activeFlag; } }
-		public bool activeInHierarchy {
+		internal bool activeInHierarchy {
 			get { return activeFlag && !destroyed && !isPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
@@ -232,7 +228,7 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 lossyScale { get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); } }
+		internal Vector3 lossyScale { get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); } }
 
 		public Vector3 position {
 			get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
@@ -264,9 +260,9 @@ namespace UnityEngine {
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
-		public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
+		internal Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
 
-		public Vector3 InverseTransformPoint(Vector3 point) {
+		internal Vector3 InverseTransformPoint(Vector3 point) {
 			Vector3 local = Quaternion.Inverse(rotation) * (point - position);
 			Vector3 scale = lossyScale;
 			return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
@@ -294,7 +290,7 @@ namespace UnityEngine {
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get { return time; } }
-		public static int frameCount { get; internal set; }
+		internal static int frameCount { get; set; }
 	}
 
 	/// <summary>Axes and buttons are set by the host through SetAxis and SetButton.</summary>
@@ -336,8 +332,6 @@ namespace UnityEngine {
 
 		/// <summary>Keeps a GameObject out of the scene, to be copied by Instantiate like a prefab.</summary>
 		public static GameObject AsPrefab(GameObject go) { go.isPrefab = true; sceneObjects.Remove(go); return go; }
-
-		public static void RunSeconds(float seconds) { RunFrames((int)Math.Ceiling(seconds / Time.fixedDeltaTime - 0.001f)); }
 
 		public static void RunFrames(int frames) {
 			for (int i = 0; i < frames; i++) frame();

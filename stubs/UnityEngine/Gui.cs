@@ -17,7 +17,6 @@ namespace UnityEngine {
 			public int fontSize, depth;
 		}
 		public static readonly List<Drawn> drawn = new List<Drawn>(); // stand-in
-		public static string focusedControl; // stand-in: last name given to FocusControl
 		static GUISkin defaultSkin = new GUISkin(), current;
 		public static Color color = Color.white;
 		public static int depth;
@@ -30,10 +29,10 @@ namespace UnityEngine {
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) {
 			drawn.Add(new Drawn { rect = position, texture = image, color = color, depth = depth });
 		}
-		public static void FocusControl(string name) { focusedControl = name; }
+		public static void FocusControl(string name) { }
 		// Stand-in: called by the core before each frame's OnGUI pass; GUI state starts over each pass.
-		public static void BeginFrame() { drawn.Clear(); color = Color.white; depth = 0; current = null; }
-		internal static void Reset() { BeginFrame(); defaultSkin = new GUISkin(); focusedControl = null; }
+		internal static void BeginFrame() { drawn.Clear(); color = Color.white; depth = 0; current = null; }
+		internal static void Reset() { BeginFrame(); defaultSkin = new GUISkin(); }
 	}
 
 	public class GUIContent {

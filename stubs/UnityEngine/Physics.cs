@@ -33,7 +33,7 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
+		internal Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
 		internal override void GetBounds(out Vector3 min, out Vector3 max)
@@ -118,7 +118,6 @@ namespace UnityEngine
 		public Collision(Collider collider) { this.collider = collider; }
 		public Collider collider { get; }
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public struct RaycastHit
@@ -126,7 +125,6 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	public static class Physics
