@@ -24,7 +24,8 @@ public static class Program {
 		string shown = "";
 		for (int i = 0; i < 150; i++) {
 			level.Run(1);
-			if (level.Screen() != shown && level.Screen() != "") Console.WriteLine("Screen: " + (shown = level.Screen()));
+			string screen = level.Screen();
+			if (screen != shown && screen != "") Console.WriteLine("Screen: " + (shown = screen));
 		}
 		Console.WriteLine("Player can move after the text is shown: " + SingletonObject<ManagesPlayer>.getInstance().playerValues.canMove);
 		level.Press(InputCases.JUMP);

@@ -34,7 +34,7 @@ namespace UnityEngine {
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
-			GameObject copy = StandIn.clone(source, null);
+			GameObject copy = StandIn.clone(source);
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
 			if (copy.activeInHierarchy) StandIn.awakeTree(copy);
@@ -295,8 +295,8 @@ namespace UnityEngine {
 
 	/// <summary>Axes and buttons are set by the host through SetAxis and SetButton.</summary>
 	public static class Input {
-		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
-		internal static Dictionary<string, bool> buttons = new Dictionary<string, bool>();
+		static Dictionary<string, float> axes = new Dictionary<string, float>();
+		static Dictionary<string, bool> buttons = new Dictionary<string, bool>();
 		static string[] joysticks = new string[0];
 
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0; }
@@ -323,8 +323,7 @@ namespace UnityEngine {
 			errors.Clear();
 			Time.time = 0;
 			Time.frameCount = 0;
-			Input.axes.Clear();
-			Input.buttons.Clear();
+			Input.ResetInputAxes();
 			Input.SetJoystickNames();
 			StandInStatics.Reset();
 			OnReset?.Invoke();
@@ -468,9 +467,9 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Copies a GameObject with its components (fields copied) and children, as Instantiate does.</summary>
-		internal static GameObject clone(GameObject source, Transform parent) {
+		internal static GameObject clone(GameObject source) {
 			Dictionary<object, object> map = new Dictionary<object, object>();
-			GameObject copy = cloneTree(source, parent, map);
+			GameObject copy = cloneTree(source, null, map);
 			foreach (object o in map.Values) if (o is Component c && !(c is Transform)) remap(c, map);
 			copy.name = source.name + "(Clone)";
 			return copy;
