@@ -41,6 +41,7 @@ public class ManagesGame : SingletonObject<ManagesGame>
 
     private List<Rigidbody> nonKinematicRigidbodies = new List<Rigidbody>();
     private List<ParticleSystem> playingParticleSystems = new List<ParticleSystem>();
+    private Dictionary<Animator, Single> animatorSpeeds = new Dictionary<Animator, Single>();
 
     public float originalLevelReflectionIntensity;
     public Boolean pauseSceneReinitiation;
@@ -585,10 +586,13 @@ public class ManagesGame : SingletonObject<ManagesGame>
             }
         }
 
+        animatorSpeeds.Clear();
+
         Animator[] allAnimators = FindObjectsOfType(typeof(Animator)) as Animator[];
 
         foreach (Animator a in allAnimators)
         {
+            animatorSpeeds[a] = a.speed;
             a.speed = 0f;
         }
 
@@ -664,7 +668,7 @@ public class ManagesGame : SingletonObject<ManagesGame>
         {
             if (a != null)
             {
-                a.speed = 1f;
+                a.speed = animatorSpeeds.ContainsKey(a) ? animatorSpeeds[a] : 1f;
             }
         }
 
@@ -1761,7 +1765,7 @@ public class ManagesGame : SingletonObject<ManagesGame>
     {
         if (gameSettings.globalMemoryStatus == null || gameSettings.globalMemoryStatus.Length == 0)
         {
-            gameSettings.globalMemoryStatus = memoryPieces;
+            gameSettings.globalMemoryStatus = memoryPieces.Select(memory => new MemoryStatus(memory.name)).ToArray();
         }
 
         foreach (MemoryStatus memory in memoryPieces)
@@ -1961,9 +1965,11 @@ public class ManagesGame : SingletonObject<ManagesGame>
         if (File.Exists(savedSettingsFile))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            Stream stream = File.OpenRead(savedSettingsFile);
-            savedSettings = (SavedSettings)bf.Deserialize(stream);
-            stream.Close();
+            bf.Binder = new SaveFileBinder();
+            using (Stream stream = File.OpenRead(savedSettingsFile))
+            {
+                savedSettings = (SavedSettings)bf.Deserialize(stream);
+            }
         }
     }
 
@@ -1972,9 +1978,11 @@ public class ManagesGame : SingletonObject<ManagesGame>
         if (File.Exists(savegamefile + slot))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            Stream stream = File.OpenRead(savegamefile + slot);
-            savegame = (SaveGame)bf.Deserialize(stream);
-            stream.Close();
+            bf.Binder = new SaveFileBinder();
+            using (Stream stream = File.OpenRead(savegamefile + slot))
+            {
+                savegame = (SaveGame)bf.Deserialize(stream);
+            }
         }
     }
 
@@ -1985,9 +1993,11 @@ public class ManagesGame : SingletonObject<ManagesGame>
         if (File.Exists(savegamefile + slot))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            Stream stream = File.OpenRead(savegamefile + slot);
-            tmpSaveGame = (SaveGame)bf.Deserialize(stream);
-            stream.Close();
+            bf.Binder = new SaveFileBinder();
+            using (Stream stream = File.OpenRead(savegamefile + slot))
+            {
+                tmpSaveGame = (SaveGame)bf.Deserialize(stream);
+            }
         }
 
         return tmpSaveGame;
@@ -2225,12 +2235,13 @@ public class ManagesGame : SingletonObject<ManagesGame>
             fa = File.GetAttributes(savedSettingsFile);
         }
 
-        if (fa != FileAttributes.ReadOnly)
+        if ((fa & FileAttributes.ReadOnly) == 0)
         {
             BinaryFormatter bf = new BinaryFormatter();
-            Stream stream = File.OpenWrite(savedSettingsFile);
-            bf.Serialize(stream, savedSettings);
-            stream.Close();
+            using (Stream stream = File.OpenWrite(savedSettingsFile))
+            {
+                bf.Serialize(stream, savedSettings);
+            }
         }
     }
 
@@ -2285,12 +2296,13 @@ public class ManagesGame : SingletonObject<ManagesGame>
             fa = File.GetAttributes(filename);
         }
 
-        if (fa != FileAttributes.ReadOnly)
+        if ((fa & FileAttributes.ReadOnly) == 0)
         {
             BinaryFormatter bf = new BinaryFormatter();
-            Stream stream = File.OpenWrite(filename);
-            bf.Serialize(stream, savegame);
-            stream.Close();
+            using (Stream stream = File.OpenWrite(filename))
+            {
+                bf.Serialize(stream, savegame);
+            }
         }
     }
 
@@ -2303,12 +2315,13 @@ public class ManagesGame : SingletonObject<ManagesGame>
             fa = File.GetAttributes(filename);
         }
 
-        if (fa != FileAttributes.ReadOnly)
+        if ((fa & FileAttributes.ReadOnly) == 0)
         {
             BinaryFormatter bf = new BinaryFormatter();
-            Stream stream = File.OpenWrite(filename);
-            bf.Serialize(stream, customSavegame);
-            stream.Close();
+            using (Stream stream = File.OpenWrite(filename))
+            {
+                bf.Serialize(stream, customSavegame);
+            }
         }
     }
 

@@ -8,11 +8,11 @@ public class Trigger_MemoryPieceFound : MonoBehaviour {
 
 
 	/// <summary>
-	/// Each firing decrements MEMORY_PIECES_LEFT by one. Nothing here prevents a repeat firing from
-	/// counting the same memory twice.
+	/// Each firing that changes the memory decrements MEMORY_PIECES_LEFT by one, so a repeat firing
+	/// does not count the same memory twice.
 	/// </summary>
 	public void run(){
-		if(!onLeave){
+		if(!onLeave && SingletonObject<ManagesGame>.getInstance().getMemory(Memory) != value){
 			SingletonObject<ManagesGame>.getInstance().setMemory(Memory, value);
 			SingletonObject<ManagesGame>.getInstance().modifyPersistentStoreVariable(PersistentVariables.MEMORY_PIECES_LEFT, -1);
 			SingletonObject<ManagesGame>.getInstance().checkForMemoryAchievement();
@@ -20,7 +20,7 @@ public class Trigger_MemoryPieceFound : MonoBehaviour {
 	}
 
 	public void leave(){
-		if(onLeave){
+		if(onLeave && SingletonObject<ManagesGame>.getInstance().getMemory(Memory) != value){
 			SingletonObject<ManagesGame>.getInstance().setMemory(Memory, value);
 			SingletonObject<ManagesGame>.getInstance().modifyPersistentStoreVariable(PersistentVariables.MEMORY_PIECES_LEFT, -1);
 			SingletonObject<ManagesGame>.getInstance().checkForMemoryAchievement();

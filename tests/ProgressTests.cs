@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -244,6 +246,8 @@ public class ProgressTests {
 		Assert.True(level.game.getSaveGame(1).switches[(int)SW].active);
 		Assert.StartsWith("Created Savegame: example_level", level.reader.systemMessage);
 		Assert.False(level.game.menuIsOpen);
+		using (Stream file = File.Create("savegame-4")) new BinaryFormatter().Serialize(file, new System.Collections.Hashtable());
+		Assert.Throws<SerializationException>(() => level.game.getSaveGame(4)); // only the game's own types come back
 	}
 
 	[Fact]
@@ -366,7 +370,7 @@ public class ProgressTests {
 		Exit(level, t);
 		Assert.True(level.game.getSwitch(SW) && level.game.getMemory(MEM) && level.game.getListEntry("door"));
 		Assert.Single(level.game.listedStatus);
-		Assert.Equal(24, level.game.getPersistentStoreVariable(PersistentVariables.MEMORY_PIECES_LEFT));
+		Assert.Equal(25, level.game.getPersistentStoreVariable(PersistentVariables.MEMORY_PIECES_LEFT));
 	}
 
 	[Fact]
