@@ -185,7 +185,8 @@ public class PointsMovementSettings {
 	public bool increasing = true;
 
 	/// <summary>
-	/// CIRCULAR wraps from last to first. Otherwise it bounces, so with 3 points: 0,1,2,1,0,1.
+	/// CIRCULAR wraps from last to first. Otherwise it bounces, so with 3 points: 0,1,2,1,0,1; a
+	/// single point stays the current one.
 	/// </summary>
 	public void nextPoint() {
 
@@ -195,7 +196,7 @@ public class PointsMovementSettings {
 			if(currentPoint >= points.Length) {
 				currentPoint = 0;
 			}
-		} else {
+		} else if (points.Length > 1) {
 			if(currentPoint == 0 && !increasing) {
 				increasing = true;
 			} else if(currentPoint == points.Length-1 && increasing) {

@@ -20,7 +20,7 @@ public class ChangeGravityOnTriggerEnter : MonoBehaviour {
     /// Strength moves by strengthChange per second. It rises while the player has stayed at least
     /// delay seconds and falls otherwise.
     /// </summary>
-    void Update()
+    void FixedUpdate()
     {
         if(entered && delayReached) {
             actualStrength += strengthChange * Time.deltaTime;

@@ -106,12 +106,12 @@ public class ControlledMovementController :  BaseMovementController{
         // diagonal), it moves at full weight.
         float v_Thumb = 0.5f;
 
-        if(Mathf.Abs(upDownThumb) > 0.9f)
+        if(Mathf.Abs(leftRightThumb) > 0.9f)
             v_Thumb = 1;
 
         float h_Thumb = 0.5f;
 
-        if(Mathf.Abs(leftRightThumb) > 0.9f)
+        if(Mathf.Abs(upDownThumb) > 0.9f)
             h_Thumb = 1;
 
 

@@ -75,7 +75,7 @@ public class DestroyAfterTime : MonoBehaviour {
 			triggered_destruction = true;
 		}
 
-		if (triggered_renderer == false && rendererObject != null && time <= rendererHidingPrelay ) {
+		if (triggered_renderer == false && hideRenderer && rendererObject != null && time <= rendererHidingPrelay ) {
 			rendererObject.GetComponent<Renderer>().enabled = false;
 			triggered_renderer = true;
 		}
@@ -114,8 +114,9 @@ public class DestroyAfterTime : MonoBehaviour {
 			triggered_collider = true;
 		}
 
-		// -100 marks the end as handled, so spawn counts drop and removal happens only once.
-		if (time <= 0 && time != -100) {
+		// -100 marks the end as handled and the count only falls from there, so spawn counts drop and
+		// removal happens only once.
+		if (time <= 0 && time > -100) {
 			if (reduceSpawnAmount != null) {
 				reduceSpawnAmount.GetComponent<ObjectGenerator>().existingSpawns--;
 			}

@@ -168,8 +168,10 @@ public class ExplodePlayer : MonoBehaviour {
 		}
 	}
 	IEnumerator destroyDelayed() {
-		// The sound and destruction wait destructionDelay seconds of scaled time.
+		// The sound and destruction wait destructionDelay seconds of scaled time, and come once
+		// however often the player entered meanwhile.
 		yield return new WaitForSeconds(destructionDelay);
+		if (isDestroyed) yield break;
 		playExplosionSound(false);
 		explodeSelf();
 	}

@@ -42,7 +42,7 @@ public class IsExplosionCube : MonoBehaviour
         {
             StopCoroutine("ExplodeIfPowerTimeout");
 
-            if(warningAlwaysActive == true)
+            if(warningAlwaysActive == false)
             {
                 SingletonObject<ManagesGame>.getInstance().utilityFunctions.particleEmission(warningParticleSystem, false);
             }

@@ -157,31 +157,31 @@ public class IsFirewallCube : MonoBehaviour
 
             if (numberOfTimesAccelerated < totalNumberOfAccelerations) //check if additional force is needed during the total movement of the player
             {
-                StartCoroutine(addAdditionalForceWithDelay(timeBetweenAccelerationSteps, direction, other));
+                StartCoroutine(addAdditionalForceWithDelay(timeBetweenAccelerationSteps, direction, other, numberOfTimesAccelerated));
             }
 
         }
     }
 
     /// <summary>
-    /// Later steps push the otherBody field, not other. If something else triggers meanwhile, the
-    /// remaining steps go to that body.
+    /// Later steps push the body that started the chain and count its own steps, so another entry
+    /// meanwhile starts a chain of its own.
     /// </summary>
-    IEnumerator addAdditionalForceWithDelay(float seconds, Vector3 direction, Collider other) //adds additional force after given delay(see Coroutines)
+    IEnumerator addAdditionalForceWithDelay(float seconds, Vector3 direction, Collider other, int accelerated) //adds additional force after given delay(see Coroutines)
     {
         yield return new WaitForSeconds(seconds);
         // VelocityChange here and Impulse times mass for self both change velocity by
         // additionalForce.
-        otherBody.AddForce(direction * additionalForce, ForceMode.VelocityChange);
+        other.GetComponent<Rigidbody>().AddForce(direction * additionalForce, ForceMode.VelocityChange);
         if (applyForceToSelf)
         {
             self.AddForce(-direction * additionalForce * self.mass, ForceMode.Impulse);
         }
-        numberOfTimesAccelerated += 1;
+        numberOfTimesAccelerated = accelerated + 1;
 
         if (numberOfTimesAccelerated < totalNumberOfAccelerations)
         { //rekursive method call, in order to add a multitude of additional forces(variable)
-            StartCoroutine(addAdditionalForceWithDelay(timeBetweenAccelerationSteps, direction, other));
+            StartCoroutine(addAdditionalForceWithDelay(timeBetweenAccelerationSteps, direction, other, numberOfTimesAccelerated));
         }
     }
 }

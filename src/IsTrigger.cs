@@ -62,7 +62,7 @@ public class IsTrigger : MonoBehaviour{
 				if(thisPlayer){
 					Player = other;
 					isTriggered = true;
-					if(settings.withDelay != 0){
+					if(settings.withDelay != 0 && !settings.resetDelayOnCondition){
 						StartCoroutine("runWithDelay",settings.withDelay);
 					}else{
 						runTriggerFunction();

@@ -27,8 +27,8 @@ public class LastTextScenesToCanvas : MonoBehaviour {
 		string incomingLog = SingletonObject<ManagesGame>.getInstance ().lastTextLog;
 		if (incomingLog.Length > SingletonObject<ManagesGame>.getInstance ().textLogDisplayLength) {
 			// Keeps the tail of the log, with the offset shifting the cut. Length 120, display 100
-			// and offset 10 remove 30.
-			int toRemove = (incomingLog.Length + SingletonObject<ManagesGame>.getInstance ().textLogDisplayOffset) - SingletonObject<ManagesGame>.getInstance ().textLogDisplayLength;
+			// and offset 10 remove 30; the cut never lies before the log's start.
+			int toRemove = Mathf.Max (0, (incomingLog.Length + SingletonObject<ManagesGame>.getInstance ().textLogDisplayOffset) - SingletonObject<ManagesGame>.getInstance ().textLogDisplayLength);
 			incomingLog = incomingLog.Remove (0, toRemove);
 			// A negative offset leaves extra characters, so the end is trimmed back to the display
 			// length.

@@ -379,8 +379,8 @@ public class TextFileReader : MonoBehaviour {
                 scenes[currentScene].waitUntilContinue = false;
                 if (textBuffer != string.Empty && !scenes[currentScene].sceneFinished)
                 {
-                    // Once the whole buffer has been shown, it is emptied. The linger countdown
-                    // below then runs on the same textCounter.
+                    // Once the whole buffer has been shown, it is emptied and nothing more is read
+                    // from it. The linger countdown below then runs on the same textCounter.
                     if (textPointer == textBuffer.Length)
                     {
                         textBuffer = string.Empty;
@@ -402,7 +402,7 @@ public class TextFileReader : MonoBehaviour {
                     {
                         textCounter = 1;
                     }
-                    if (textCounter >= 1)
+                    if (textCounter >= 1 && textBuffer != string.Empty)
                     {
 
                         // Markup is a '*' followed by one command character. Reading textPointer +

@@ -17,9 +17,9 @@ public class Trigger_ChangeMovement : MonoBehaviour {
 	
 
 	public void run(Collider other){
-		// With colliderIsTarget, the entering collider replaces the target on every call,
-		// including repeat calls while active.
-		if(colliderIsTarget){
+		// With colliderIsTarget, the entering collider becomes the target, but not while the
+		// trigger is still active for an earlier one.
+		if(colliderIsTarget && !wasActivated){
 			target = other.gameObject.GetComponent<CanMove>();
 		}
 		
@@ -48,8 +48,7 @@ public class Trigger_ChangeMovement : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Restores whatever target is current, which may be a later collider if colliderIsTarget is
-	/// set.
+	/// Restores the target that run switched.
 	/// </summary>
 	public void leave(Collider other){
 		if(wasActivated){

@@ -76,8 +76,8 @@ public class Trigger_LoadLevel : MonoBehaviour {
 			// A zero vector means no override. The player's current rotation is used instead.
 			if(overwriteRotation == new Vector3(0, 0, 0)){
 				SingletonObject<ManagesGame>.getInstance().rememberedRotation = SingletonObject<ManagesPlayer>.getInstance().player.transform.rotation;
-				// The quaternion's x and z parts are zeroed directly, not its Euler angles. This
-				// is not a normalized yaw-only rotation.
+				// The quaternion's x and z parts are zeroed directly, not its Euler angles, and the
+				// rest normalized below: what is kept is the turn about the vertical axis.
 				SingletonObject<ManagesGame>.getInstance().rememberedRotation.x = 0;
 				SingletonObject<ManagesGame>.getInstance().rememberedRotation.z = 0;
 			} else{
@@ -85,6 +85,7 @@ public class Trigger_LoadLevel : MonoBehaviour {
 				SingletonObject<ManagesGame>.getInstance().rememberedRotation.x = 0;
 				SingletonObject<ManagesGame>.getInstance().rememberedRotation.z = 0;
 			}
+			SingletonObject<ManagesGame>.getInstance().rememberedRotation.Normalize();
 		}
 		if(rememberCameraRotation){
 			// A zero vector means no override, and the current camera follow angles are copied

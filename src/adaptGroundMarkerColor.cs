@@ -8,11 +8,10 @@ public class adaptGroundMarkerColor : MonoBehaviour {
 	public void Start () {
 		ParticleSystem groundMarker = GameObject.FindWithTag("positionMarker").GetComponent<ParticleSystem>();
 		ParticleSystem thisSystem = this.GetComponent<ParticleSystem>();
-		
-		ParticleSystem.MainModule thisSystemMain = thisSystem.main;
-		ParticleSystem.MainModule markerMain = groundMarker.main;
 
 		if(thisSystem != null && groundMarker != null) {
+			ParticleSystem.MainModule thisSystemMain = thisSystem.main;
+			ParticleSystem.MainModule markerMain = groundMarker.main;
 			thisSystemMain.startColor = markerMain.startColor;
 
 		}

@@ -43,9 +43,9 @@ public class RotateAround : MonoBehaviour {
 
 		if(changeDirection) {
 			lastRoll = Random.Range(0,100);
-			// Reversal needs an exact match, a 1 in 100 chance per step. A value of 100 never
-			// matches.
-			if(lastRoll == changeOnRandomChance) {
+			// The roll lies from 0 to 99, so the chance is changeOnRandomChance percent per step:
+			// 0 never reverses, 100 always does.
+			if(lastRoll < changeOnRandomChance) {
 				speed = -speed;
 			}
 		}

@@ -42,14 +42,15 @@ public class Shake : MonoBehaviour {
 		// force is added.
 		if(Vector3.Distance(originalPosition,transform.position) < max) {
 
-			// Integer Random.Range excludes the max, so each force is -2..1 times forceFactor.
-			forceX = Random.Range(-2,2);
+			// Integer Random.Range excludes the max, so each force is -2..2 times forceFactor, centred
+			// on zero.
+			forceX = Random.Range(-2,3);
 			forceX = forceX * forceFactor;
 
-			forceY = Random.Range(-2,2);
+			forceY = Random.Range(-2,3);
 			forceY = forceY * forceFactor;
 
-			forceZ = Random.Range(-2,2);
+			forceZ = Random.Range(-2,3);
 			forceZ = forceZ * forceFactor;
 
 			if(myBody2D != null) {

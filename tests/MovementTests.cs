@@ -238,7 +238,7 @@ public class MovementTests {
 			return s.mover.position;
 		};
 		float forward = 1 / (float)Math.Sqrt(2);
-		Near(new Vector3(0, 0, forward), move(0.5f, 0));
+		Near(new Vector3(0, 0, 2 * forward), move(0.5f, 0));
 		Near(new Vector3(0, 0, 0.3f * forward), move(0.3f, 0));
 		Near(new Vector3(2, 0, 2 * forward), move(0.7f, 0.7f));
 		s.currentMovementMode = MovementModes.FLYING;
@@ -456,6 +456,11 @@ public class MovementTests {
 		for (int i = 0; i < 6; i++) { Pull(level, 1, cube); visited.Add(Mover(cube)); }
 		int[] order = { 0, 1, 2, 1, 0, 1 };
 		Assert.Equal(Array.ConvertAll(order, i => new Vector3(at[i].x, 1, at[i].z)), visited);
+		S(cube).pointsSettings.points = new[] { S(cube).pointsSettings.points[2] };
+		S(cube).pointsSettings.currentPoint = 0;
+		Pull(level, 3, cube);
+		Assert.Equal(new Vector3(at[2].x, 1, at[2].z), Mover(cube)); // a single point is kept
+		Assert.Empty(StandIn.errors);
 	}
 
 	[Fact]

@@ -140,6 +140,7 @@ public class PlayerTests : IDisposable {
 		level.Run(5);
 		Assert.True(warning.enabled);
 		Leave(cube, level);
+		Assert.False(warning.enabled); // a passing warning ends with the contact
 		level.Run(30);
 		Assert.False(Death(level).hasDied());
 
@@ -151,6 +152,10 @@ public class PlayerTests : IDisposable {
 		Assert.True(Death(level).hasDied());
 		Assert.True(cube.GetComponent<CanDie>().hasDied());
 		Assert.False(warning.enabled);
+		cube.warningAlwaysActive = true;
+		warning.enabled = true;
+		Leave(cube, level);
+		Assert.True(warning.enabled); // a lasting one stays
 	}
 
 	[Fact]
@@ -466,13 +471,20 @@ public class PlayerTests : IDisposable {
 		Assert.Equal(20, sparks.particleCount);
 		Near(new Vector3(0, 0, 5), body.velocity);
 		Assert.Equal(0f, Player.playerFallSpeedAccelerator.actualStrength);
+		wall.applyToAIEntities = true;
+		GameObject drone = new GameObject("Drone");
+		drone.transform.position = new Vector3(2, 0.5f, 0);
+		drone.AddComponent<AI_Entity>();
+		Rigidbody droneBody = drone.AddComponent<Rigidbody>();
+		wall.SendMessage("OnTriggerEnter", drone.AddComponent<BoxCollider>());
 		level.Run(6);
 		Near(new Vector3(0, 0, 7), body.velocity);
+		Near(new Vector3(0, 0, 7), droneBody.velocity); // each gets its own later push
 
 		wall.recognizePowerUp = false;
 		wall.requirePowerUp = true;
 		Touch(wall, level);
-		Assert.Equal(20, sparks.particleCount);
+		Assert.Equal(40, sparks.particleCount);
 	}
 
 	[Fact]

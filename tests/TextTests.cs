@@ -75,6 +75,7 @@ public class TextTests {
 	[InlineData("ab*~cd*~ef*}", 5, "abcd loader", 7, "abcde")] // loader toggles
 	[InlineData("ab*=cd*}", 2, "ab", 100, "ab")] // waits for JUMP
 	[InlineData("ab*}cd", 2, "ab", 3, "")] // ends the scene
+	[InlineData("abcd", 4, "abcd", 8, "abcd")] // no end: the text stays
 	public void MarkupCommandsChangeWhatTheReaderShows(string markup, int frames, string expected, int laterFrames, string laterExpected) {
 		string wide = new string('w', 70);
 		Level level = read(scene(markup.Replace("#", wide)));
@@ -372,6 +373,7 @@ public class TextTests {
 	[Theory]
 	[InlineData("abcdefghijkl", -3, "efghi")] // scrolled back by the offset
 	[InlineData("abc", -3, "abc")] // a short log whole
+	[InlineData("abcdefg", -3, "abcde")] // scrolled back past the start: its head
 	public void TheLogCanvasShowsTheLogsTailShiftedByTheOffset(string log, int offset, string expected) {
 		Text text = null;
 		Level level = Level.Build(l => text = canvas<LastTextScenesToCanvas>(l, c => { c.refresh = true; c.refreshRate = 0.1f; }));

@@ -149,23 +149,25 @@ public class TriggerTests {
 
 	[Fact]
 	public void FailedConditionsArePolledOrLeaveWithCheckConditionsOnceAndResetDelayWaitsAfterThem() {
-		IsTrigger polled = null, once = null, delayed = null;
+		IsTrigger polled = null, once = null, delayed = null, entered = null;
 		Build(l => {
 			Action<TriggerSettings> gated = s => { s.checkConditionInterval = 0.2f; s.conditions = new[] { Cond(ActivationConditions.SWITCH_ON) }; };
 			polled = Zone(l, gated);
 			once = Zone(l, s => { gated(s); s.checkConditionsOnce = true; });
 			delayed = Zone(l, s => { gated(s); s.autoStart = s.resetDelayOnCondition = true; s.withDelay = 1; });
+			entered = Zone(l, s => { s.resetDelayOnCondition = true; s.withDelay = 1; });
 		});
 		Enter(polled);
 		Enter(once);
+		Enter(entered);
 		Assert.False(once.isTriggered);
 		Seconds(0.5f);
 		game.setSwitch(Sw, true);
 		Seconds(0.3f);
 		Assert.True(On(polled));
-		Assert.False(On(once) || On(delayed));
+		Assert.False(On(once) || On(delayed) || On(entered));
 		Seconds(1);
-		Assert.True(On(delayed));
+		Assert.True(On(delayed) && On(entered)); // the delay is waited once
 		Enter(once);
 		Assert.True(On(once));
 	}

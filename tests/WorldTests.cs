@@ -371,6 +371,7 @@ public class WorldTests {
 			timer.doNotRemove = true;
 			timer.reduceSpawnByName = "Spawner";
 			timer.rendererObject = body;
+			timer.hideRenderer = true;
 			timer.rendererHidingPrelay = 80;
 			timer.destructionEffect = dust;
 			timer.destructionStrength = 7;
@@ -416,6 +417,9 @@ public class WorldTests {
 		Assert.False(timer.gameObject.activeSelf); // deactivated, not removed
 		Assert.True(timer.gameObject != null);
 		Assert.Equal(1, spawner.existingSpawns);
+		timer.gameObject.SetActive(true);
+		level.Run(2);
+		Assert.Equal(1, spawner.existingSpawns); // the end is handled once
 		Assert.True(later == null);
 		Assert.Equal(20, waiting.time);
 		new GameObject("EnableAll").AddComponent<EnableAllDestroyTimers>();
@@ -426,7 +430,7 @@ public class WorldTests {
 	[Fact]
 	public void DecorationsMoveTurnAndFollow() {
 		UnityEngine.Random.InitState(3);
-		RotateAround spin = null; rotateMeSlow slow = null; pulse_rotation pulse = null; Rigidbody shaken = null;
+		RotateAround spin = null, turn = null; rotateMeSlow slow = null; pulse_rotation pulse = null; Rigidbody shaken = null;
 		MoveForward move = null; FixedRotation fixedRotation = null; Flare_Movement flare = null; CopyPositionOnRect rect = null;
 		ParticleSystem sunParticles = null; Light sunLight = null; GameObject marker = null, detached = null;
 		Animator animator = null; grid gridObject = null;
@@ -435,6 +439,11 @@ public class WorldTests {
 			spin = deco("Spin").AddComponent<RotateAround>();
 			spin.rotate = Vector3.up;
 			spin.speed = 2f;
+			turn = deco("Turn").AddComponent<RotateAround>();
+			turn.rotate = Vector3.up;
+			turn.speed = 2f;
+			turn.changeDirection = true;
+			turn.changeOnRandomChance = 100;
 			slow = deco("Slow").AddComponent<rotateMeSlow>();
 			GameObject pulseParent = l.Make("PulseParent", "Untagged", deco("PulseBase").transform);
 			pulse = l.Make("Pulse", "Untagged", pulseParent.transform).AddComponent<pulse_rotation>();
@@ -483,9 +492,11 @@ public class WorldTests {
 			looked |= animator.GetFloat("lookAroundAmount") > 0f;
 		}
 		Assert.InRange(spin.transform.eulerAngles.y, 99f, 101f);
+		Assert.True(Quaternion.Angle(turn.transform.rotation, Quaternion.identity) < 2.1f); // a chance of 100 turns back every step
 		Assert.InRange(slow.transform.eulerAngles.z, 11.5f, 12.5f);
 		Assert.True(Quaternion.Angle(pulse.transform.rotation, Quaternion.Euler(0, 90, 0)) > 5f);
 		Assert.NotEqual(Vector3.zero, shaken.velocity);
+		Assert.True(shaken.velocity.x + shaken.velocity.y + shaken.velocity.z > -0.35f); // jitters about zero, no drift
 		Assert.InRange(move.transform.position.z, 4f, 5f);
 		Assert.Equal(0f, fixedRotation.transform.rotation.y);
 		Assert.NotEqual(new Vector3(60, 2, 0), flare.transform.position);
