@@ -54,7 +54,7 @@ public class DestroyAfterTime : MonoBehaviour {
 		if (timeIsRandom) {
 			// Int overload: the maximum is exclusive, so the result lies from randomTimeMinimum to
 			// time-1.
-			time = (int) Random.Range(randomTimeMinimum, time);
+			time = Random.Range(randomTimeMinimum, time);
 		}
 	}
 

@@ -41,7 +41,7 @@ public class FileToCanvas : MonoBehaviour {
 				inputString = inputString.Replace (keywords [i], SingletonObject<ManagesGame>.getInstance().getPersistentStoreVariable (replacements [i]).ToString ());
 			}
 			if (fixedReplacements.Length > 0) {
-				inputString = inputString.Replace (keywords [i], fixedReplacements [i]).ToString ();
+				inputString = inputString.Replace (keywords [i], fixedReplacements [i]);
 			}
 		}
 		text.text = inputString;

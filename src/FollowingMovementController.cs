@@ -26,8 +26,6 @@ public class FollowingMovementController : BaseMovementController {
         float stepWidth = controllerSettings.followingSettings.stepWidth;
         bool noSafety = controllerSettings.followingSettings.noSafety;
 
-        float collisionTest       = 0.5f;
-
         Vector3 directionNormalized = new Vector3(0,0,1);
         
         // Pitch is applied before yaw so the yaw turns the already pitched vector around world up.
