@@ -41,14 +41,12 @@ public class ControlledMovementController :  BaseMovementController{
             }
         }
 
-        // The names are crossed: leftRightThumb holds MOVE_UP_DOWN and is applied to the forward
-        // axis below, upDownThumb holds MOVE_LEFT_RIGHT and is applied to the right axis.
-        float leftRightThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_UP_DOWN);
-        float upDownThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_LEFT_RIGHT);
+        float upDownThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_UP_DOWN);
+        float leftRightThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_LEFT_RIGHT);
 
 
         // no thumb up or down, return current position
-        if(Mathf.Abs(leftRightThumb) <= 0.1f && Mathf.Abs(upDownThumb) <= 0.1f){
+        if(Mathf.Abs(upDownThumb) <= 0.1f && Mathf.Abs(leftRightThumb) <= 0.1f){
 
             if(SingletonObject<ManagesInput>.getInstance().useKeyboardInput()){
                 controllerSettings.controlledSettings.stepWidth = controllerSettings.controlledSettings.initialStepWidth / 2;
@@ -66,33 +64,33 @@ public class ControlledMovementController :  BaseMovementController{
 
         // The extremes only widen from their 0.1 start; any reading at or past a recorded extreme
         // snaps to a full 1 or -1.
-        if(upDownThumb > this.maximumX)
-            this.maximumX = upDownThumb;
+        if(leftRightThumb > this.maximumX)
+            this.maximumX = leftRightThumb;
 
 
-        if(upDownThumb < this.minimumX)
-            this.minimumX = upDownThumb;
+        if(leftRightThumb < this.minimumX)
+            this.minimumX = leftRightThumb;
 
-        if(leftRightThumb > this.maximumY)
-            this.maximumY = leftRightThumb;
-
-
-        if(leftRightThumb < this.minimumY)
-            this.minimumY = leftRightThumb;
+        if(upDownThumb > this.maximumY)
+            this.maximumY = upDownThumb;
 
 
+        if(upDownThumb < this.minimumY)
+            this.minimumY = upDownThumb;
 
-        if(upDownThumb >= this.maximumX)
-            upDownThumb = 1;
 
-        if(upDownThumb <= this.minimumX)
-            upDownThumb = -1;
 
-        if(leftRightThumb >= this.maximumY)
+        if(leftRightThumb >= this.maximumX)
             leftRightThumb = 1;
 
-        if(leftRightThumb <= this.minimumY)
+        if(leftRightThumb <= this.minimumX)
             leftRightThumb = -1;
+
+        if(upDownThumb >= this.maximumY)
+            upDownThumb = 1;
+
+        if(upDownThumb <= this.minimumY)
+            upDownThumb = -1;
 
 
         Vector3 currentPosition = controllerSettings.currentPosition;
@@ -106,16 +104,16 @@ public class ControlledMovementController :  BaseMovementController{
         // diagonal), it moves at full weight.
         float v_Thumb = 0.5f;
 
-        if(Mathf.Abs(leftRightThumb) > 0.9f)
+        if(Mathf.Abs(upDownThumb) > 0.9f)
             v_Thumb = 1;
 
         float h_Thumb = 0.5f;
 
-        if(Mathf.Abs(upDownThumb) > 0.9f)
+        if(Mathf.Abs(leftRightThumb) > 0.9f)
             h_Thumb = 1;
 
 
-        if(Mathf.Abs(leftRightThumb) > 0.6f && Mathf.Abs(upDownThumb) > 0.6f){
+        if(Mathf.Abs(upDownThumb) > 0.6f && Mathf.Abs(leftRightThumb) > 0.6f){
 
             v_Thumb = 1;
             h_Thumb = 1;
@@ -124,8 +122,8 @@ public class ControlledMovementController :  BaseMovementController{
 
 
 
-        v_Thumb = v_Thumb * leftRightThumb * SingletonObject<ManagesGame>.getInstance().controlSettings.sensitivity;
-        h_Thumb = h_Thumb * upDownThumb * SingletonObject<ManagesGame>.getInstance().controlSettings.sensitivity;
+        v_Thumb = v_Thumb * upDownThumb * SingletonObject<ManagesGame>.getInstance().controlSettings.sensitivity;
+        h_Thumb = h_Thumb * leftRightThumb * SingletonObject<ManagesGame>.getInstance().controlSettings.sensitivity;
 
 
         Vector3 direction = Vector3.zero;

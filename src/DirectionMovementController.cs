@@ -8,8 +8,8 @@ public class DirectionMovementController : BaseMovementController {
 
     public override void doMovement(MovementControllerSettings controllerSettings){
         
-        Vector3 direction = controllerSettings.currentPosition + getMovementDirection(controllerSettings);
-        Move(controllerSettings, direction);
+        Vector3 targetPosition = controllerSettings.currentPosition + getMovementDirection(controllerSettings);
+        Move(controllerSettings, targetPosition);
 
     }
 

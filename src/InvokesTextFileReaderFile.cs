@@ -18,19 +18,19 @@ public class InvokesTextFileReaderFile : MonoBehaviour {
 	public bool finished;
 
 	void addToReader() {
-		int afterToAdd = 0;
+		int missingScenes = 0;
 		for (int j = 0; j < duplicates.Length; j++) {
 			TextScene dupliScene = duplicates [j].GetComponent<InvokesTextFileReaderFile> ().scene;
 			if (readerTarget.scenes.IndexOf (dupliScene) == -1) {
-				afterToAdd++;
+				missingScenes++;
 			}
 		}
 		if (readerTarget.scenes.IndexOf (scene) == -1)
-			afterToAdd++;
+			missingScenes++;
 
 		// Adds only when this scene and every duplicate's scene are still missing from the reader,
 		// so linked triggers queue once.
-		if (afterToAdd == (duplicates.Length + 1)) {
+		if (missingScenes == (duplicates.Length + 1)) {
 			// When scenes is filled, scene is ignored and all of them are added in order.
 			if (scenes.Length > 0) {
 				for (int i = 0; i < scenes.Length; i++) {

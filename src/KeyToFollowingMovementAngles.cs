@@ -103,17 +103,17 @@ public class KeyToFollowingMovementAngles : MonoBehaviour {
 
         float horizontalAngle = toAdjust.controllerSettings.followingSettings.followHorizontalAngle;
 
-        float upDownThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_LEFT_RIGHT);
+        float leftRightThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_LEFT_RIGHT);
 
         float verticalAngle = toAdjust.controllerSettings.followingSettings.followVerticalAngle;
 
-        float leftRightThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_UP_DOWN);
+        float upDownThumb = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_UP_DOWN);
 
 
 
         
 
-        if (Mathf.Abs(upDownThumb) <= 0.2f){
+        if (Mathf.Abs(leftRightThumb) <= 0.2f){
 
             this.incrementalCurrent = this.incrementalStartValue;
 
@@ -122,43 +122,43 @@ public class KeyToFollowingMovementAngles : MonoBehaviour {
 
         // Same snapping as the movement controller: a reading at a recorded extreme becomes a full
         // 1 or -1.
-        if(upDownThumb > this.maximumX)
-            this.maximumX = upDownThumb;
+        if(leftRightThumb > this.maximumX)
+            this.maximumX = leftRightThumb;
 
 
-        if(upDownThumb < this.minimumX)
-            this.minimumX = upDownThumb;
+        if(leftRightThumb < this.minimumX)
+            this.minimumX = leftRightThumb;
 
-        if(leftRightThumb > this.maximumY)
-            this.maximumY = leftRightThumb;
-
-
-        if(leftRightThumb < this.minimumY)
-            this.minimumY = leftRightThumb;
+        if(upDownThumb > this.maximumY)
+            this.maximumY = upDownThumb;
 
 
+        if(upDownThumb < this.minimumY)
+            this.minimumY = upDownThumb;
 
-        if(upDownThumb >= this.maximumX)
-            upDownThumb = 1;
 
-        if(upDownThumb <= this.minimumX)
-            upDownThumb = -1;
 
-        if(leftRightThumb >= this.maximumY)
+        if(leftRightThumb >= this.maximumX)
             leftRightThumb = 1;
 
-        if(leftRightThumb <= this.minimumY)
+        if(leftRightThumb <= this.minimumX)
             leftRightThumb = -1;
+
+        if(upDownThumb >= this.maximumY)
+            upDownThumb = 1;
+
+        if(upDownThumb <= this.minimumY)
+            upDownThumb = -1;
 
 
 
         // Subtracting a negative makes the angle grow with positive input; scaled by
         // intensityFactor 60 so one second at full input and speed 1 turns 60 degrees.
-        horizontalAngle -= upDownThumb * -this.horizontalAdjustment * Time.deltaTime * intensityFactor;
+        horizontalAngle -= leftRightThumb * -this.horizontalAdjustment * Time.deltaTime * intensityFactor;
 
         // The vertical angle changes only in the air and is not scaled by frame time.
         if(!SingletonObject<ManagesPlayer>.getInstance().playerGroundCheck.checkGrounded())
-            verticalAngle -= leftRightThumb * -this.verticalAdjustment;
+            verticalAngle -= upDownThumb * -this.verticalAdjustment;
 
 
 

@@ -24,8 +24,8 @@ public class MemoryPiecesToCanvas : MonoBehaviour {
 		int tally = 0;
 		// With no memory status array, the count stays zero and the label keeps its previous text.
 		if (SingletonObject<ManagesGame>.getInstance ().gameSettings.globalMemoryStatus != null) {
-			foreach (ManagesGame.MemoryStatus index in SingletonObject<ManagesGame>.getInstance().gameSettings.globalMemoryStatus) {
-				if (index.active) {
+			foreach (ManagesGame.MemoryStatus memoryStatus in SingletonObject<ManagesGame>.getInstance().gameSettings.globalMemoryStatus) {
+				if (memoryStatus.active) {
 					tally++;
 				}
 			}

@@ -668,10 +668,10 @@ public class TextFileReader : MonoBehaviour {
             SingletonObject<ManagesGame>.getInstance().lastTextLog = SingletonObject<ManagesGame>.getInstance().lastTextLog.Remove(0, SingletonObject<ManagesGame>.getInstance().lastTextLog.Length - settings.maximumLogLength);
         }
     }
-    public void addToTextLog(string String)
+    public void addToTextLog(string characters)
     {
 
-        SingletonObject<ManagesGame>.getInstance().lastTextLog += String;
+        SingletonObject<ManagesGame>.getInstance().lastTextLog += characters;
         if (SingletonObject<ManagesGame>.getInstance().lastTextLog.Length > settings.maximumLogLength)
         {
             SingletonObject<ManagesGame>.getInstance().lastTextLog = SingletonObject<ManagesGame>.getInstance().lastTextLog.Remove(0, SingletonObject<ManagesGame>.getInstance().lastTextLog.Length - settings.maximumLogLength);
@@ -773,11 +773,11 @@ public class TextFileReader : MonoBehaviour {
     {
         if (!blackPixel)
             return;
-        Color originalColor = GUI.color;
+        Color originalGuiColor = GUI.color;
         GUI.depth = 1;
         GUI.color = new Color(blackPixelColor.r, blackPixelColor.g, blackPixelColor.b, blackScreenValue);
         GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), blackPixel, ScaleMode.StretchToFill, true, 0);
-        GUI.color = originalColor;
+        GUI.color = originalGuiColor;
     }
     public Color blackPixelColor;
     public float blackScreenValue;
@@ -858,7 +858,7 @@ public class TextFileReader : MonoBehaviour {
     void OnGUI() {
         drawBlackScreen();
         GUI.depth = 0;
-        Color originalColor = GUI.color;
+        Color originalGuiColor = GUI.color;
         if (systemMessageUptime > 0 && !exitPrompt)
         {
             useSpeakerSettings(Speakers.SYSTEM);
@@ -890,13 +890,13 @@ public class TextFileReader : MonoBehaviour {
                 actualShadow.a = 0.8f;
             GUI.color = actualShadow;
             GUI.TextArea(new Rect((Screen.width / 2 - width / 2) + 3, (Screen.height / 4) + 3, width, height), systemMessage);
-            Color slotTextColor = getSpeakerColor(Speakers.SYSTEM);
+            Color messageTextColor = getSpeakerColor(Speakers.SYSTEM);
             if (systemMessageUptime < 0.2f)
-                slotTextColor.a = systemMessageUptime;
-            GUI.color = slotTextColor;
+                messageTextColor.a = systemMessageUptime;
+            GUI.color = messageTextColor;
             GUI.TextArea(new Rect((Screen.width / 2 - width / 2), Screen.height / 4, width, height), systemMessage);
             GUI.FocusControl(string.Empty);
-            GUI.color = originalColor;
+            GUI.color = originalGuiColor;
         }
         if (bottomMessageUptime > 0 && !exitPrompt)
         {
@@ -925,13 +925,13 @@ public class TextFileReader : MonoBehaviour {
                 actualShadow.a = 0.8f;
             GUI.color = actualShadow;
             GUI.TextArea(new Rect((Screen.width / 2 - width / 2) + 3, (Screen.height - Screen.height / 5) + 3, width, height), bottomMessage);
-            Color slotTextColor = getSpeakerColor(Speakers.SYSTEM_2);
+            Color messageTextColor = getSpeakerColor(Speakers.SYSTEM_2);
             if (bottomMessageUptime < 0.2f)
-                slotTextColor.a = bottomMessageUptime;
-            GUI.color = slotTextColor;
+                messageTextColor.a = bottomMessageUptime;
+            GUI.color = messageTextColor;
             GUI.TextArea(new Rect((Screen.width / 2 - width / 2), Screen.height - Screen.height / 5, width, height), bottomMessage);
             GUI.FocusControl(string.Empty);
-            GUI.color = originalColor;
+            GUI.color = originalGuiColor;
         }
         if (scenes.Count > 0 && !SingletonObject<ManagesGame>.getInstance().menuIsOpen)
         {
@@ -981,17 +981,17 @@ public class TextFileReader : MonoBehaviour {
                     {
                         OffsetX = 0;
                         OffsetY = 0;
-                        Color massOrigCol = settings.mySkin.textArea.normal.textColor;
-                        massOrigCol.a = 0.4f;
-                        GUI.color = massOrigCol;
+                        Color passColor = settings.mySkin.textArea.normal.textColor;
+                        passColor.a = 0.4f;
+                        GUI.color = passColor;
                     }
                     else
                     {
                         OffsetX = settings.shadowStepLength * i;
                         OffsetY = settings.shadowStepLength * i;
-                        Color massOrigCol = settings.shadow;
-                        massOrigCol.a = Mathf.Clamp((1f - (0.1f * i)), 0, 1);
-                        GUI.color = massOrigCol;
+                        Color passColor = settings.shadow;
+                        passColor.a = Mathf.Clamp((1f - (0.1f * i)), 0, 1);
+                        GUI.color = passColor;
                     }
                 }
                 else
@@ -1005,7 +1005,7 @@ public class TextFileReader : MonoBehaviour {
                 }
                 GUI.TextArea(new Rect((Screen.width / 2 - width / 2) + OffsetX, (Screen.height / 4) + OffsetY, width, height), text);
                 GUI.FocusControl(string.Empty);
-                GUI.color = originalColor;
+                GUI.color = originalGuiColor;
             }
             int buttonPosX = Screen.width - (Screen.width / 12);
             int buttonPosY = Screen.height - (Screen.height / 8);
@@ -1056,9 +1056,9 @@ public class TextFileReader : MonoBehaviour {
         {
             GUI.color = new Color(0, 0, 0, 1);
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), blackPixel, ScaleMode.StretchToFill, true, 0);
-            GUI.color = originalColor;
+            GUI.color = originalGuiColor;
             GUI.DrawTexture(new Rect(offsetX, offsetY, promptWidth, promptHeight), settings.ExitGame, ScaleMode.ScaleToFit, true, buttonAspectRatio);
-            GUI.color = originalColor;
+            GUI.color = originalGuiColor;
         }
 
     }

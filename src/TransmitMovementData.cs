@@ -50,10 +50,10 @@ public class TransmitMovementData : MonoBehaviour {
 
 
         //Rotation
-        float mouseUpDown = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_UP_DOWN);
+        float moveUpDown = SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_UP_DOWN);
 
         // Turn input is negated while moving backward so the turn parameter matches the facing.
-        if (mouseUpDown < 0){
+        if (moveUpDown < 0){
 
             transmitTarget.SetFloat(parameters.angle, -SingletonObject<ManagesInput>.getInstance().getInput(InputCases.MOVE_LEFT_RIGHT));
 

@@ -23,9 +23,9 @@ public class Trigger_InvokeTextFileReader : MonoBehaviour {
 		// are added only when the counter equals duplicates.Length plus scenes.Length.
 		int counter = 0;
 		for(int j = 0; j < duplicates.Length; j++){
-			TextScene[] test = duplicates[j].GetComponent<Trigger_InvokeTextFileReader>().scenes;
-			for(int k = 0; k < test.Length; k++){
-				if(readerTarget.scenes.IndexOf(test[k]) == -1){
+			TextScene[] duplicateScenes = duplicates[j].GetComponent<Trigger_InvokeTextFileReader>().scenes;
+			for(int k = 0; k < duplicateScenes.Length; k++){
+				if(readerTarget.scenes.IndexOf(duplicateScenes[k]) == -1){
 					counter++;
 				}
 			}
@@ -88,8 +88,8 @@ public class Trigger_InvokeTextFileReader : MonoBehaviour {
 			finished = true;
 		}
 		for(int i = 0; i < duplicates.Length; i++){
-			InvokesTextFileReaderFile test = duplicates[i].GetComponent<InvokesTextFileReaderFile>();
-			test.finished = true;
+			InvokesTextFileReaderFile duplicateInvoker = duplicates[i].GetComponent<InvokesTextFileReaderFile>();
+			duplicateInvoker.finished = true;
 		}
 	}
 }

@@ -14,7 +14,7 @@ public class SunEmmiterScript : MonoBehaviour {
 	[SerializeField]
 	private bool triggersSunlight = true;
 	private float defaultIntensity;
-	private bool triggerSunLight;
+	private bool sunLightRising;
 	[SerializeField]
 	private float counter = 0f;
 	public float sunLightmultiplier = 10f;
@@ -37,24 +37,24 @@ public class SunEmmiterScript : MonoBehaviour {
 		counter += 1 * Time.deltaTime;
 		if(counter >= speed) {
 			if(triggersSunlight) {
-				triggerSunLight = true;
+				sunLightRising = true;
 			}
 			particleSystem.Emit(numberOfParticles);
 			counter = 0;
 		}
 
-		if(triggerSunLight) {
+		if(sunLightRising) {
 			// The ramp rises to defaultIntensity times the multiplier. At the defaults, 1 rises to
 			// 10 in 3 s, then falls back in 4.5 s.
 			if(sunLight.intensity < defaultIntensity * sunLightmultiplier) {
 				sunLight.intensity += defaultIntensity * sunLightspeedIn * Time.deltaTime;
 			}
 			else {
-				triggerSunLight = false;
+				sunLightRising = false;
 			}
 		}
 
-		if(!triggerSunLight && sunLight.intensity > defaultIntensity) {
+		if(!sunLightRising && sunLight.intensity > defaultIntensity) {
 			sunLight.intensity -= defaultIntensity * sunLightspeedOut * Time.deltaTime;
 		} 
 	
