@@ -5,9 +5,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs J1-J6: a level starts, input, walking, the following camera, first person and self-destruct,
-// objects moved by controllers. Nothing simulates the spring joint: where a body must reach its
-// mover, Pull stands it there after each frame.
+// A level starts, input, walking, the following camera, first person and self-destruct, objects
+// moved by controllers. Nothing simulates the spring joint: where a body must reach its mover,
+// Pull stands it there after each frame.
 public class MovementTests {
 	static ManagesGame Game => SingletonObject<ManagesGame>.getInstance();
 	static ManagesCamera Cam => SingletonObject<ManagesCamera>.getInstance();
@@ -35,7 +35,7 @@ public class MovementTests {
 	}
 
 	[Fact]
-	public void J1_ALevelStartsFindsPlayerAndCameraRigAndWritesTheAutosave() {
+	public void ALevelStartsFindsPlayerAndCameraRigAndWritesTheAutosave() {
 		Level level = Level.Build();
 		level.Run(2);
 		Assert.Same(level.player, Player.player);
@@ -48,7 +48,7 @@ public class MovementTests {
 	}
 
 	[Fact]
-	public void J2_InputIsReadAndSwitchesBetweenKeyboardAndGamepad() {
+	public void InputIsReadAndSwitchesBetweenKeyboardAndGamepad() {
 		Level level = Level.Build(l => l.input.inputs = new[] {
 			new InputCase { axisName = "pad", allowed = true, inputCase = InputCases.JUMP, togglesGamepad = true },
 			new InputCase { axisName = "key", allowed = true, inputCase = InputCases.JUMP, togglesKeyboard = true } });
@@ -69,7 +69,7 @@ public class MovementTests {
 	}
 
 	[Fact]
-	public void J3_ThePlayerWalksAlongTheCamerasForwardAndRightUntilStopped() {
+	public void ThePlayerWalksAlongTheCamerasForwardAndRightUntilStopped() {
 		// The camera stands at -x and looks at the player: its forward is +x, its right -z.
 		Level level = Walkable(l => l.cameraRig.transform.position = new Vector3(-7.5f, 3, 0));
 		level.Run(2);
@@ -90,7 +90,7 @@ public class MovementTests {
 	}
 
 	[Fact]
-	public void J4_TheCameraFollowsAtItsAnglesIsPulledInAndTurnsByMouseAndStick() {
+	public void TheCameraFollowsAtItsAnglesIsPulledInAndTurnsByMouseAndStick() {
 		Level level = Walkable();
 		level.Run(2);
 		Vector3 follow = Player.cameraFollow.transform.position;
@@ -118,7 +118,7 @@ public class MovementTests {
 	}
 
 	[Fact]
-	public void J5_FirstPersonWhileHeldAndBack_SelfDestructKillsThePlayer() {
+	public void FirstPersonWhileHeldAndBack_SelfDestructKillsThePlayer() {
 		Level level = Walkable();
 		level.Run(2);
 		Axis(InputCases.FIRST_PERSON, 1);
@@ -139,7 +139,7 @@ public class MovementTests {
 	}
 
 	[Fact]
-	public void J6_AnObjectOnPointsVisitsThemInOrder() {
+	public void AnObjectOnPointsVisitsThemInOrder() {
 		GameObject cube = null;
 		Vector3[] at = { new Vector3(5, 1, 0), new Vector3(5, 1, 5), new Vector3(0, 1, 5) };
 		Level level = Walkable(l => {
@@ -151,7 +151,7 @@ public class MovementTests {
 		Assert.Equal(new[] { at[0], at[1], at[2], at[0], at[1] }, visited);
 	}
 
-	// J1 rules
+	// Level start
 
 	[Fact]
 	public void NoAutosaveIsWrittenOutsideAPlayScene() {
@@ -160,7 +160,7 @@ public class MovementTests {
 		Assert.Empty(Directory.GetFiles(level.folder, "savegame-*"));
 	}
 
-	// J2 rules
+	// Input
 
 	[Fact]
 	public void InputSkipsCasesNotAllowedOrNotMac_AndOnlyANewLargestReadingToggles() {
@@ -198,7 +198,7 @@ public class MovementTests {
 		Assert.True(Cursor.visible);
 	}
 
-	// J3 rules
+	// Walking
 
 	[Fact]
 	public void StepWidthGrowsHalfAsFastOnKeyboard_StopsAtItsMaximum_AndResetsOnRelease() {
@@ -286,7 +286,7 @@ public class MovementTests {
 		Near(new Vector3(0.2f, -0.1f, 0), marker.transform.position);
 	}
 
-	// J4 rules
+	// The following camera
 
 	[Fact]
 	public void TheFollowDistanceIsCutOnlyByABlockingObstacle() {
@@ -392,7 +392,7 @@ public class MovementTests {
 		Assert.Equal(300f, camera.farClipPlane);
 	}
 
-	// J5 rules
+	// First person and self-destruct
 
 	[Fact]
 	public void FirstPersonNeedsGroundMovementAndNoLock_AndFlipsTheVerticalInvert() {
@@ -440,7 +440,7 @@ public class MovementTests {
 		Assert.True(Player.playerAliveStatus.hasDied());
 	}
 
-	// J6 rules
+	// Objects moved by controllers
 
 	[Fact]
 	public void AlternatingPointsBounceBack_AndWalkingIgnoresTheirHeight() {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs J20 (death and respawn), J21 (abilities), J22 (power-ups), J23 (body helpers).
+// Death and respawn, abilities, power-ups and body helpers.
 public class PlayerTests : IDisposable {
 	// No script error may pass unseen.
 	public void Dispose() { Assert.Empty(StandIn.errors); }

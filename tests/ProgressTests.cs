@@ -13,7 +13,7 @@ using MA = ManagesGame.MenuAction;
 using MT = ManagesGame.MenuType;
 using ST = ManagesGame.Setting;
 
-// J14 the settings menu, J15 settings kept, J16 save games, J17 progress, J18 achievements, J19 levels load.
+// The settings menu, settings kept, save games, progress, achievements and levels loading.
 public class ProgressTests {
 	const Switches SW = Switches.C_2_HDARK_1, SW2 = Switches.C_2_HDARK_2;
 	const Memories MEM = Memories.MEMORY_HICE_1;
@@ -58,7 +58,7 @@ public class ProgressTests {
 	}
 	static ActivationCondition Cond(ActivationConditions kind) { return new ActivationCondition { condition = kind, conditionModifier = new Trigger_IncreaseTriggerValue[0] }; }
 
-	// J14
+	// The settings menu
 	[Fact]
 	public void MenuOpensPausesTheWorldChangesASettingAndResumes() {
 		Rigidbody crate = null;
@@ -197,7 +197,7 @@ public class ProgressTests {
 		Assert.False(File.Exists("savegame-5"));
 	}
 
-	// J15
+	// Settings kept
 	[Fact]
 	public void SettingsAreWrittenOnClosingAndReadBackByTheNextLevel() {
 		Level first = Level.Build();
@@ -226,7 +226,7 @@ public class ProgressTests {
 		Assert.False(SingletonObject<ManagesPostProcessing>.getInstance().IsProcessingAllowed(PostProcessingTypes.BLOOM));
 	}
 
-	// J16
+	// Save games
 	[Fact]
 	public void TheMenuOverwritesTheAutosaveAfterConfirming() {
 		Level level = Level.Build();
@@ -313,7 +313,7 @@ public class ProgressTests {
 		Assert.Equal(2, level.game.currentSaveGameSlot);
 	}
 
-	// J17
+	// Progress
 	[Fact]
 	public void ProgressIsSetByTriggersAndReadByConditionsAndDeactivators() {
 		IsTrigger setter = null, reader = null;
@@ -406,7 +406,7 @@ public class ProgressTests {
 		Assert.False(self.activeSelf);
 		level.game.setSwitch(SW, true);
 		level.game.modifyPersistentStoreVariable(WELLS, 3);
-		level.game.levelsFinished[2].finished = true;
+		level.game.levelsFinished[(int)Levels.CHAPTER_1_DATA_GATE].finished = true;
 		level.game.lastTextLog = "log"; level.game.currentObjective = "goal"; level.game.rememberedLocation = Vector3.one;
 		self.SetActive(true);
 		level.Run(2);
@@ -455,7 +455,7 @@ public class ProgressTests {
 		game.setMemory(MEM, true);
 		game.setPersistentStoreVariable(WELLS, 7);
 		game.setListEntry("door");
-		game.levelsFinished[2].finished = true;
+		game.levelsFinished[(int)Levels.CHAPTER_1_DATA_GATE].finished = true;
 		game.lastTextLog = "log"; game.currentObjective = "goal";
 		game.rememberedLocation = new Vector3(1, 2, 3); game.rememberedCameraRotation = new Vector2(30, 10);
 		SingletonObject<ManagesAbilities>.getInstance().dashSettings.learned = true;
@@ -478,7 +478,7 @@ public class ProgressTests {
 		Assert.Equal(3, game.currentSaveGameSlot);
 	}
 
-	// J18
+	// Achievements
 	[Fact]
 	public void AchievementsAreGrantedAtStartOnEnterAndOnLeave() {
 		IsTrigger t = null;
@@ -521,7 +521,7 @@ public class ProgressTests {
 		}
 	}
 
-	// J19
+	// Levels loading
 	static Trigger_LoadLevel Loader(Level l, out IsTrigger t, string scene) {
 		t = Trigger(l);
 		Trigger_LoadLevel load = Add<Trigger_LoadLevel>(t);

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs J11 (text scenes are read), J12 (text is queued), J13 (messages and canvases), J28 (leaving the game).
+// Text scenes read and queued, messages and canvases, and leaving the game.
 public class TextTests {
 	static ManagesPlayer player { get { return SingletonObject<ManagesPlayer>.getInstance(); } }
 
@@ -43,7 +43,7 @@ public class TextTests {
 	}
 
 	[Fact]
-	public void J11_TheSceneAppearsLetterByLetterHoldsThePlayerAndEndsOnJump() {
+	public void TheSceneAppearsLetterByLetterHoldsThePlayerAndEndsOnJump() {
 		Level level = Level.Build();
 		level.Run(2);
 		level.trigger.SendMessage("OnTriggerEnter", level.playerCollider);
@@ -205,7 +205,7 @@ public class TextTests {
 	}
 
 	[Fact]
-	public void J12_TheTriggerQueuesItsSceneOnceInTheTranslationWhenThereIsOne() {
+	public void TheTriggerQueuesItsSceneOnceInTheTranslationWhenThereIsOne() {
 		Level level = greeting("");
 		level.Run(2);
 		level.trigger.SendMessage("OnTriggerEnter", level.playerCollider);
@@ -279,7 +279,7 @@ public class TextTests {
 	}
 
 	[Fact]
-	public void J13_AnObjectiveTriggerShowsItsMessageAndTheCanvasesFill() {
+	public void AnObjectiveTriggerShowsItsMessageAndTheCanvasesFill() {
 		IsTrigger goal = null;
 		Text objective = null, log = null, memories = null;
 		Level level = Level.Build(l => {
@@ -386,7 +386,7 @@ public class TextTests {
 	}
 
 	[Fact]
-	public void J28_TheGameQuitsFromTheExitPromptTheMenuATriggerOrAnExitObject() {
+	public void TheGameQuitsFromTheExitPromptTheMenuATriggerOrAnExitObject() {
 		Level level = Level.Build();
 		level.Run(2);
 		level.Press(InputCases.EXIT);

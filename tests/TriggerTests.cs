@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Level triggers (J7) and their actions on the world (J8), the view (J9) and the player (J10).
+// Level triggers and their actions on the world, the view and the player.
 public class TriggerTests {
 	Level level;
 	ManagesGame game { get { return level.game; } }
@@ -43,7 +43,7 @@ public class TriggerTests {
 	void Exit(Component t) { t.SendMessage("OnTriggerExit", level.playerCollider); }
 	void Seconds(float s) { level.Run((int)Math.Round(s / Time.fixedDeltaTime)); }
 
-	// J7: only the player fires the trigger, once while inside; leaving the zone undoes the actions.
+	// Only the player fires the trigger, once while inside; leaving the zone undoes the actions.
 	[Fact]
 	public void ThePlayerFiresATriggerAndLeavingItUndoesItsActions() {
 		IsTrigger t = null;
@@ -325,7 +325,7 @@ public class TriggerTests {
 
 	static T Add<T>(IsTrigger t) where T : Component { return t.gameObject.AddComponent<T>(); }
 
-	// J8: one trigger runs the world actions; leaving it undoes those that have an undo.
+	// One trigger runs the world actions; leaving it undoes those that have an undo.
 	[Fact]
 	public void ATriggerChangesTheWorldAndLeavingUndoesWhatCanBeUndone() {
 		IsTrigger t = null;
@@ -477,7 +477,7 @@ public class TriggerTests {
 		Assert.False(door.activeSelf);
 	}
 
-	// J9: one trigger changes camera, fog, zoom and fade; leaving restores what it changed.
+	// One trigger changes camera, fog, zoom and fade; leaving restores what it changed.
 	[Fact]
 	public void ATriggerChangesTheViewAndLeavingRestoresIt() {
 		IsTrigger t = null;
@@ -618,7 +618,7 @@ public class TriggerTests {
 		Assert.Equal(30, carrier.controllerSettings.followingSettings.followHorizontalAngle);
 	}
 
-	// J10: a trigger stops the player's movement; leaving gives it back.
+	// A trigger stops the player's movement; leaving gives it back.
 	[Fact]
 	public void ATriggerStopsThePlayerAndLeavingLetsItWalkAgain() {
 		IsTrigger t = null;
@@ -649,10 +649,10 @@ public class TriggerTests {
 			spot = l.Make("Spot", "Untagged", null, new Vector3(8, 1, 8)).transform;
 			robot = l.Make("Robot").AddComponent<AI_Entity>();
 			TriggerSettings s = t.settings;
-			Trigger_TeleportPlayer go = s.teleport = Add<Trigger_TeleportPlayer>(t);
-			go.target = spot;
-			go.teleportCamera = go.setAsRespawnPoint = go.forcePlayerRotation = true;
-			go.playerRotation = new Vector3(0, 90, 0);
+			Trigger_TeleportPlayer teleport = s.teleport = Add<Trigger_TeleportPlayer>(t);
+			teleport.target = spot;
+			teleport.teleportCamera = teleport.setAsRespawnPoint = teleport.forcePlayerRotation = true;
+			teleport.playerRotation = new Vector3(0, 90, 0);
 			s.stopMovement = new[] { Add<Trigger_StopMovement>(t) };
 			s.stopMovement[0].onlyAbilities = s.stopMovement[0].restrictsAbilities = true;
 			s.increaseFallSpeed = Add<Trigger_IncreaseFallSpeed>(t);

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-// J24 sound, J25 post-processing, J26 spawning and timed removal, J27 scene decoration.
+// Sound, post-processing, spawning and timed removal, scene decoration.
 public class WorldTests {
 	// A trigger zone away from the player, left on exit, holding one action wired into its IsTrigger.
 	static T Zone<T>(Level l, Action<TriggerSettings, T> wire) where T : MonoBehaviour {

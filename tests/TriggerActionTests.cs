@@ -2,12 +2,10 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The mended first-commit slips (GAPS.md part D), each through the example level. The unmarked
-// level test also needs the updateLevel guard (D3); scanFunctionKeys each frame (D6) is what the
-// menu (ProgressTests) and first-person (MovementTests) job tests rest on; JUMP in the exit
-// prompt (D7) is in TextTests' J28 test; linear fog (D10) and the camera's live joint (D11) are in
-// TriggerTests.
-public class SlipTests {
+// Trigger actions, each through the example level: a text trigger with duplicates, a level
+// progress trigger that marks a level unfinished, post-processing restored on leave and a spawn
+// trigger that stops at its tag count.
+public class TriggerActionTests {
 	static IsTrigger trigger(Level l) { return l.Make("Trigger").AddComponent<IsTrigger>(); }
 	static void enter(Level level, IsTrigger t) { level.Run(1); t.SendMessage("OnTriggerEnter", level.playerCollider); }
 
